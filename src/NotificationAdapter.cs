@@ -1,0 +1,278 @@
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using System.Collections.Generic;
+
+namespace Bravarel
+{
+    /// <summary>
+    /// Adapter for the settings list: each row is a label with one checkbox, and the label text
+    /// (French or English) picks which setting that checkbox reads and writes.
+    /// </summary>
+    public class NotificationAdapter : BaseAdapter<string>
+    {
+        List<string> listNotif;
+        readonly Activity context;
+        TextView textView;
+        CheckBox s1, s2, s3, s4;
+
+        /// <summary>
+        /// This constructor overload writes the current static values to the file instead of
+        /// reading it, so building the adapter saves whatever is in memory at that moment.
+        /// </summary>
+        Reglages reglages = new Reglages(ServiceWeb.Utilisateur);
+        /// <summary>
+        /// Never assigned or read in the shown code.
+        /// </summary>
+        static Dictionary<string, int> lh;
+
+        public NotificationAdapter(Activity activity, List<string> speakers)
+        {
+            listNotif = speakers;
+            context = activity;
+        }
+
+        public override long GetItemId(int position)
+        {
+            return position;
+        }
+
+        public override string this[int index]
+        {
+            get { return listNotif[index]; }
+        }
+        public override int Count
+        {
+            get { return listNotif.Count; }
+        }
+
+
+        /// <summary>
+        /// Removes the row from the caller's own list, since listNotif is the same list object that
+        /// was passed in, not a copy.
+        /// </summary>
+        public void RemoveView(int position)
+        {
+            listNotif.RemoveAt(position);
+            NotifyDataSetChanged();
+        }
+
+        /// <summary>
+        /// Inflates a fresh row on every call and ignores the recycled view passed in, so the
+        /// handlers added below are never stacked twice on one checkbox.
+        /// </summary>
+        public override View GetView(int position, View View, ViewGroup parent)
+        {
+            View view = context.LayoutInflater.Inflate(Resource.Layout.lv_reglages, null);
+            string param = listNotif[position];
+            textView = view.FindViewById<TextView>(Resource.Id.txtv_reglages);
+
+            // Labels are matched exactly, including the accent and apostrophe in the French
+            // preview label. There is no English case for vibrations, so an English "Vibrations"
+            // label is caught by the French case. An unknown label shows its text with the
+            // checkbox left at its layout default.
+            switch (param)
+            {
+                case "Alertes":
+                    // s1 to s4 are fields, so only the checkbox from the last row built for each
+                    // setting stays referenced here. Each handler still only changes its own
+                    // setting.
+                    s1 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+
+                    // Only the exact strings "true" and "false" set the box. Any other stored
+                    // value leaves the box at its layout default.
+                    if (reglages.alertes == "true")
+                    {
+                        s1.Checked = true;
+                    }
+                    else if (reglages.alertes == "false")
+                    {
+                        s1.Checked = false;
+                    }
+
+                    // Checked is set above, before this handler is attached, so loading the row
+                    // does not trigger a file write.
+                    s1.CheckedChange += (sender, e) =>
+                    {
+                        if (s1.Checked)
+                        {
+                            reglages.alertes = "true";
+                        }
+                        else
+                        {
+                            reglages.alertes = "false";
+                        }
+
+                        // Every change rewrites the whole file with all nine values. The other
+                        // eight are taken from the shared static fields, so the write keeps the
+                        // values the other rows last set.
+                        reglages.DataWritting(reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+
+                case "Vibrations":
+                    s2 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    if (reglages.vibrations == "true")
+                    {
+                        s2.Checked = true;
+                    }
+                    else if (reglages.vibrations == "false")
+                    {
+                        s2.Checked = false;
+                    }
+
+                    s2.CheckedChange += (sender, e) =>
+                    {
+                        if (s2.Checked)
+                        {
+                            reglages.vibrations = "true";
+                        }
+                        else
+                        {
+                            reglages.vibrations = "false";
+                        }
+                        reglages.DataWritting(reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+
+                case "Sons":
+                    s3 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    if (reglages.Sons == "true")
+                    {
+                        s3.Checked = true;
+                    }
+                    else if (reglages.Sons == "false")
+                    {
+                        s3.Checked = false;
+                    }
+
+                    s3.CheckedChange += (sender, e) =>
+                    {
+                        if (s3.Checked)
+                        {
+                            reglages.Sons = "true";
+                        }
+                        else
+                        {
+                            reglages.Sons = "false";
+                        }
+                        reglages.DataWritting(reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+
+                case "Afficher l'apperçu":
+                    s4 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    if (reglages.AfficherAppercu == "true")
+                    {
+                        s4.Checked = true;
+                    }
+                    else if (reglages.AfficherAppercu == "false")
+                    {
+                        s4.Checked = false;
+                    }
+
+                    // Preview uses Click instead of CheckedChange and flips the stored string
+                    // rather than reading s4.Checked. A value other than "true" or "false" becomes
+                    // "false" on the first click, which can leave it out of step with the box.
+                    s4.Click += (sender, e) =>
+                    {
+                        if (reglages.AfficherAppercu == "false")
+                        {
+                            reglages.AfficherAppercu = "true";
+                        }
+                        else
+                        {
+                            reglages.AfficherAppercu = "false";
+                        }
+                        reglages.DataWritting(reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+                // English labels use the same handlers as the French ones, so both languages write
+                // the same keys to the file.
+                case "Alerts":
+                    s1 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+
+                    if (reglages.alertes == "true")
+                    {
+                        s1.Checked = true;
+                    }
+                    else if (reglages.alertes == "false")
+                    {
+                        s1.Checked = false;
+                    }
+
+                    s1.CheckedChange += (sender, e) =>
+                    {
+                        if (s1.Checked)
+                        {
+                            reglages.alertes = "true";
+                        }
+                        else
+                        {
+                            reglages.alertes = "false";
+                        }
+
+                        reglages.DataWritting(reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+
+                case "Sounds":
+                    s3 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    if (reglages.Sons == "true")
+                    {
+                        s3.Checked = true;
+                    }
+                    else if (reglages.Sons == "false")
+                    {
+                        s3.Checked = false;
+                    }
+
+                    s3.CheckedChange += (sender, e) =>
+                    {
+                        if (s3.Checked)
+                        {
+                            reglages.Sons = "true";
+                        }
+                        else
+                        {
+                            reglages.Sons = "false";
+                        }
+                        reglages.DataWritting( reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+
+                case "Show Preview":
+                    s4 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    if (reglages.AfficherAppercu == "true")
+                    {
+                        s4.Checked = true;
+                    }
+                    else if (reglages.AfficherAppercu == "false")
+                    {
+                        s4.Checked = false;
+                    }
+
+                    s4.Click += (sender, e) =>
+                    {
+                        if (reglages.AfficherAppercu == "false")
+                        {
+                            reglages.AfficherAppercu = "true";
+                        }
+                        else
+                        {
+                            reglages.AfficherAppercu = "false";
+                        }
+                        reglages.DataWritting( reglages.alertesMessages,reglages.alertes, reglages.vibrations, reglages.Sons, reglages.AfficherAppercu, reglages.Texte, reglages.InfobulleMap, reglages.InfobullePlaque, reglages.InfobulleMessage);
+                    };
+                    break;
+            }
+
+            // Set after the switch, so every row shows its label even when no case matched.
+            textView.Text = listNotif[position];
+            param = listNotif[position];
+            return view;
+        }
+
+    }
+}

@@ -1,0 +1,13 @@
+namespace Quarerio
+{
+	/// <summary>
+	/// Static settings that the whole app shares.
+	/// </summary>
+	public static class Constants
+	{
+		public static string idphone;
+		public static int nbMaxCode = 2;
+		public static string particuleMessageImg = "####$$$$$%%%%%====";
+		public static bool shouldShowTitleSharedCode = true;
+	}
+}
