@@ -289,7 +289,7 @@ namespace Bravarel
 			{
 				if (ServiceWeb.Utilisateur!=null)
 				{
-					string result = await sw.GetNumberBravarelForUser(ServiceWeb.Utilisateur.id);
+					string result = await ServiceWeb.GetCodeOfFreelan(ServiceWeb.Utilisateur.id);
 
 					Quarerio.Constants.nbMaxCode = Convert.ToInt16(result.ToString());
 					ServiceWeb.Utilisateur.nbcode = Quarerio.Constants.nbMaxCode.ToString();
@@ -563,7 +563,7 @@ namespace Bravarel
 
 			Toast.MakeText(MainActivity, MainActivity.Resources.GetString(MainActivity.Resources.GetIdentifier("msg1P" + additif, "string", PackageName)), ToastLength.Short).Show();
 
-			Newtonsoft.Json.Linq.JToken plaqueAjoute = await sw.AddPlaque(plaque);
+			Newtonsoft.Json.Linq.JToken plaqueAjoute = await sw.InsertPlaque(plaque);
 
 
 			string plaqueAjoutePlaqueID = "";

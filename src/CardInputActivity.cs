@@ -205,7 +205,7 @@ namespace Bravarel
 						Account utilisateur = ServiceWeb.Utilisateur;
 						utilisateur.idstripe = userId;
 
-						var resultservice = await service.UpdateStripeAccountUser (utilisateur);
+						var resultservice = await service.ServiceChangeIdStripeAccount (utilisateur);
 
 						if (resultservice == "OK") 
 						{
@@ -227,7 +227,7 @@ namespace Bravarel
 		{
 			var service = ServiceWeb.Instance;
 
-			var resultservice = await service.AddCreditCard (token.Id, ServiceWeb.Utilisateur.email, ServiceWeb.Utilisateur.id, last4, type, idcard, firstname, lastname);
+			var resultservice = await service.ServiceInsertCard (ServiceWeb.Utilisateur.id, token.Id, ServiceWeb.Utilisateur.email, last4, type, idcard, firstname, lastname);
 
 			return resultservice;
 		}

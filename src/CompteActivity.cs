@@ -160,7 +160,7 @@ namespace Bravarel
 			int random = randomval.Next ();
 			string randomstr = random.ToString ();
 			// This await runs after the screen has already switched. Its result is not used here.
-			await sw.UpdateAccount (ServiceWeb.Utilisateur, (Account.AccountParametre)usproperty, randomstr);
+			await sw.ModifierCompte (ServiceWeb.Utilisateur, (Account.AccountParametre)usproperty, randomstr);
 
 		}
 
@@ -222,7 +222,7 @@ namespace Bravarel
 
 				// Only the exact reply "OK" counts as a correct old password. Any other reply,
 				// including an empty string, is treated as wrong.
-				string checkasync = await sw.CheckMDP (ancienMdp.Text, ServiceWeb.Utilisateur.email);
+				string checkasync = await sw.CheckMotDePasse (ServiceWeb.Utilisateur.email, ancienMdp.Text);
 
 				if (checkasync == "OK") {
 					checkPass = true;
@@ -232,9 +232,7 @@ namespace Bravarel
 
 				if (checkPass) {
 
-					// additif is sent with the new password, so the server also receives the
-					// language suffix.
-					string valid = await sw.ChangeMDP (nouvMdp.Text, ServiceWeb.Utilisateur.email, this.additif);
+					string valid = await sw.ChangerMdp (ServiceWeb.Utilisateur.email, nouvMdp.Text);
 
 					if (valid == "OK") 
 					{
@@ -279,7 +277,7 @@ namespace Bravarel
 
 			// An empty password is rejected locally, with no server call.
 			if (mdp.Text != string.Empty) {
-				string checkasync = await sw.CheckMDP (mdp.Text, ServiceWeb.Utilisateur.email);
+				string checkasync = await sw.CheckMotDePasse (ServiceWeb.Utilisateur.email, mdp.Text);
 
 				if (checkasync == "OK") {
 					checkPass = true;
@@ -304,9 +302,9 @@ namespace Bravarel
 					StaticClass.currentActivity = "ConnexionActivity";
 					// The account record is removed by id first. The plates are then fetched by
 					// pseudo and each is deleted in turn, awaiting every delete.
-					await sw.DeleteAccount (Account.AccountParametre.id, ServiceWeb.Utilisateur.id);
+					await sw.SupprCompte (Account.AccountParametre.id, ServiceWeb.Utilisateur.id);
 
-					listPlaqu = await sw.GetPlaquesJ (pseudoACT);
+					listPlaqu = await sw.GetPlaqueByPseudo (pseudoACT);
 
 					for (int i = 0; i < listPlaqu.Count; i++)
 					{

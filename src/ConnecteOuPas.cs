@@ -64,10 +64,8 @@ namespace Bravarel
 
         private async Task<bool> checkIfMdpHasBeenChanged()
         {
-            var MbbServiceClient = ServiceWeb.Instance;
-            // The version string goes to the server as given. Keep it in step with whatever the
-            // service expects.
-            var isPasswordHasBeenChanged = await MbbServiceClient.isPasswordHasBeenChanged(password, salt, email, "1.0.2");
+            // The saved credentials no longer matching the account means the password has changed.
+            var isPasswordHasBeenChanged = !await ServiceWeb.CheckAccountCredentials(email, salt, password);
             return !isPasswordHasBeenChanged;
         }
 
@@ -80,10 +78,9 @@ namespace Bravarel
 
             if (email != string.Empty)
             {
-                var MbbServiceClient = ServiceWeb.Instance;
-                // If GetAccount returns null, reading registrationId here throws. Nothing in this
-                // method catches that.
-                Account monCompte = await MbbServiceClient.GetAccount(email);
+                // TakeCurrentMail throws when no account has this email. Nothing in this method
+                // catches that.
+                Account monCompte = await ServiceWeb.TakeCurrentMail(email);
                 if (monCompte.registrationId != registrationId)
                 {
                     ServiceWeb.MobileService.Logout();

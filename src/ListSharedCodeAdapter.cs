@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Widget;
-using TagYourCar;
 using Android.Views;
 using Android.Content;
 

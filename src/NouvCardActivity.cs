@@ -69,7 +69,7 @@ namespace Bravarel
 		private async void updateIdstripe()
 		{
 			var MbbServiceClient = ServiceWeb.Instance;
-			ServiceWeb.Utilisateur.idstripe = await MbbServiceClient.getIdStripeUser(ServiceWeb.Utilisateur.email, ServiceWeb.Utilisateur.id);
+			ServiceWeb.Utilisateur.idstripe = await MbbServiceClient.GetIdStripeAccountDriver(ServiceWeb.Utilisateur.id);
 		}
 
 		private void createButtonToAddNewCard()

@@ -73,7 +73,7 @@ namespace Bravarel
         async private Task<List<Offres>> getOfferAdded()
         {
             ServiceWeb service = ServiceWeb.Instance;
-            List<Offres> listOffres = await service.GetOffresDB(StaticClass.langueTel);
+            List<Offres> listOffres = await ServiceWeb.GetOffres(StaticClass.langueTel);
             return listOffres;
         }
 

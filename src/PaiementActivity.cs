@@ -102,7 +102,7 @@ namespace Bravarel
         private async Task<List<TokenDB>> getDebitCardsAdded()
         {
             var MbbServiceClient = ServiceWeb.Instance;
-            List<TokenDB> listofCards = await MbbServiceClient.howManyCardsAdded();
+            List<TokenDB> listofCards = await MbbServiceClient.GetCards();
             return listofCards;
         }
 

@@ -51,7 +51,7 @@ namespace Bravarel
 
         private async Task<List<TokenDB>> getDebitCardsAdded()
         {
-            var listTokens= await sw.howManyCardsAdded();
+            var listTokens= await sw.GetCards();
             adapterDB = new TokenDBAdapter(this, listTokens,this.PackageName,buttonPayOffre, true);
             ListView.Divider = null;
             ListAdapter = adapterDB;
@@ -149,7 +149,7 @@ namespace Bravarel
                 Account newAccount = ServiceWeb.Utilisateur;
                 newAccount.nbcode = newnbcode.ToString();
                 Quarerio.Constants.nbMaxCode = int.Parse(newAccount.nbcode);
-                await sw.UpdateStripeAccountUser(newAccount);
+                await sw.ServiceChangeIdStripeAccount(newAccount);
 
                 bool savePackageBoutOk = await savePackageBought();
                 if(savePackageBoutOk)
@@ -164,7 +164,7 @@ namespace Bravarel
             string idaccount = ServiceWeb.Utilisateur.id;
             string emailaccount = ServiceWeb.Utilisateur.email;
             Packagepaid newPackagePaid = new Packagepaid() { idoffre = idoffre, idaccount = idaccount, emailaccount = emailaccount };
-            string result = await sw.addNewPackageoffer(newPackagePaid);
+            string result = await ServiceWeb.AddPackage(newPackagePaid);
             return (result == "OK");
             
         }
@@ -230,7 +230,7 @@ namespace Bravarel
         async Task updateIdstripe()
         {
             ServiceWeb webService = ServiceWeb.Instance;
-            ServiceWeb.Utilisateur.idstripe = await webService.getIdStripeUser(ServiceWeb.Utilisateur.email, ServiceWeb.Utilisateur.id);
+            ServiceWeb.Utilisateur.idstripe = await webService.GetIdStripeAccountDriver(ServiceWeb.Utilisateur.id);
 
         }
 
@@ -242,7 +242,7 @@ namespace Bravarel
         private async Task<List<Offres>> getOfferAdded()
         {
             ServiceWeb webService = ServiceWeb.Instance;
-            List<Offres> listosoffres = await webService.GetOffresDB(StaticClass.langueTel);
+            List<Offres> listosoffres = await ServiceWeb.GetOffres(StaticClass.langueTel);
             return listosoffres;
         }
 

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using Android.Media;
 using Android.Provider;
 using Microsoft.WindowsAzure.MobileServices;
-using MobileAppService2002.DataObject;
 using System.Threading.Tasks;
 
 namespace Bravarel
@@ -71,7 +70,7 @@ namespace Bravarel
 			}
 		}
 
-		public async Task<Plaque> GetPlaque(string idcode)
+		public async Task<Plaque> GetPlaqueById(string idcode)
 		{
 			try
 			{

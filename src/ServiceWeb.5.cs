@@ -10,7 +10,7 @@ namespace Bravarel
 {
     public partial class ServiceWeb
     {
-        private static async Task<string> GetCodeOfFreelan(string id)
+        public static async Task<string> GetCodeOfFreelan(string id)
         {
             string result;
             try
@@ -222,7 +222,7 @@ namespace Bravarel
                 List<Account> list = await MobileService.GetTable<Account>()
                     .Where(x => x.email == mail)
                     .ToListAsync();
-                result = list[0].password == password;
+                result = list[0].motdepasse == password;
             }
             catch
             {

@@ -140,7 +140,7 @@ namespace Bravarel
                 
                 SharedCode sharedCode = new SharedCode();
                 sharedCode.id = id;
-                sharedCode.isaccepted = isaccedpted;
+                sharedCode.isaccepted = Convert.ToInt32(isaccedpted);
 
                 if (isaccedpted) {
                     return await updateSharedCode(id);

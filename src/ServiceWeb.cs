@@ -43,7 +43,7 @@ namespace Bravarel
             if (retour != null)
                 mylist = retour.Children<JObject>().Select(x => new SharedCode()
                 {
-                    Id = (string)x["id"],
+                    id = (string)x["id"],
                     dateajout = (long)x["dateajout"],
                     idplaque = (string)x["idplaque"],
                     usernickname = (string)x["usernickname"],
@@ -93,7 +93,7 @@ namespace Bravarel
             if (retour != null)
                 mylist = retour.Children<JObject>().Select(x => new Plaque()
                 {
-                    Id = (int)x["id"],
+                    id = (string)x["id"],
                     code = (string)x["code"],
                     iduser = (string)x["iduser"],
                     idazure = (string)x["idazure"],
@@ -145,11 +145,11 @@ namespace Bravarel
             {
                 ["audioelement"] = m.audioelement,
                 ["Pseudo"] = m.Pseudo,
-                ["idUtilisateur"] = m.idUtilisateur,
-                ["idPlaque"] = m.idPlaque,
+                ["idUtilisateur"] = m.IdUtilisateur,
+                ["idPlaque"] = m.IdPlaque,
                 ["idMessage"] = m.idMessage,
                 ["idinterlocuteur"] = idinterlocuteur,
-                ["dateEnvoi"] = m.dateEnvoi,
+                ["dateEnvoi"] = m.DateEnvoi,
                 ["dateViewed"] = m.dateViewed,
                 ["uniquephoneid"] = uniquephoneid
             };
@@ -167,7 +167,7 @@ namespace Bravarel
             var retour = await MobileService.InvokeApiAsync("getstatuscodeusingjustcode", jsonObject);
             Plaque plaque = new Plaque
             {
-                status = (string)retour["message"]
+                status = (int)retour["message"]
             };
 
             return plaque;
@@ -198,27 +198,6 @@ namespace Bravarel
             // backend returns a count of zero or less.
             if (((int)retour["count"]) > 0) return true;
             else return false;
-        }
-
-        /// <summary>
-        /// Declared async void, so callers cannot await it, and an exception from the call is
-        /// raised on the synchronization context instead of being returned to the caller.
-        /// </summary>
-        public async void updateLastConnection(string date)
-        {
-            JObject jsonObject = new JObject();
-
-            jsonObject["datemaj"] = date;
-            var retour = await MobileService.InvokeApiAsync("updatelastconnection", jsonObject);
-        }
-
-        public async Task<JToken> getLastSeenData(string id)
-        {
-            JObject jsonObject = new JObject();
-
-            jsonObject["id"] = id;
-
-            return await MobileService.InvokeApiAsync("getlastseendata", jsonObject);
         }
 
         public async Task<string> mdpoublie(string email, string td, string langue)
@@ -438,9 +417,9 @@ namespace Bravarel
                 if (retour != null)
                     mylist = retour.Children<JObject>().Select(x => new Subscription()
                     {
-                        Id = (int)x["id"],
+                        id = (string)x["id"],
                         date = (long)x["date"],
-                        iduser = (string)x["iduser"],
+                        iduserwhosubscribes = (string)x["iduser"],
                         code = (string)x["code"],
                         status = (string)x["status"]
                     }).ToList();
@@ -542,5 +521,54 @@ namespace Bravarel
         /// Built during static initialization with a null argument to the constructor.
         /// </summary>
         private static readonly ServiceWeb instance = new ServiceWeb(null);
+
+        public static ServiceWeb Instance => instance;
+
+        /// <summary>
+        /// The backend's client, built from the app's setting Quarerio.Constants.mobileServiceUrl.
+        /// </summary>
+        public static MobileServiceClient MobileService = new MobileServiceClient(Quarerio.Constants.mobileServiceUrl);
+
+        /// <summary>
+        /// The push registration id of this install. The push service is not rebuilt: a value made
+        /// once per install stands in for it, and the session files keep it.
+        /// </summary>
+        public static string registrationId = Guid.NewGuid().ToString("N");
+
+        private ServiceWeb(Context context)
+        {
+        }
+
+        /// <summary>
+        /// The text of one key of a backend reply; an empty string when the reply is no object or
+        /// lacks the key.
+        /// </summary>
+        public string Parse(JToken token, string key)
+        {
+            return (token as JObject)?[key]?.ToString() ?? string.Empty;
+        }
+
+        public bool CheckEmail(string email)
+        {
+            return email != null && System.Text.RegularExpressions.Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
+        /// <summary>
+        /// Eight random letters and digits.
+        /// </summary>
+        public string CreateRandomPassWord(string email)
+        {
+            const string chars = "abcdefghijkmnopqrstuvwxyzABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            System.Random random = new System.Random();
+            return new string(Enumerable.Range(0, 8).Select(i => chars[random.Next(chars.Length)]).ToArray());
+        }
+
+        /// <summary>
+        /// Stores the status the backend gave for a code on every local discussion of that code.
+        /// </summary>
+        public void updateNewStatusForThisDiscussion(string status, string idcodeazure)
+        {
+            new PlaqueNotification(status, Utilisateur.id, idcodeazure).changeStatusInsideDatabaseToGetNewStatus();
+        }
     }
 }

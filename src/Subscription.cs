@@ -26,6 +26,12 @@ namespace Bravarel
        [DataMember(Name = "code")]
        public String code;
 
+       [DataMember(Name = "date")]
+       public long date;
+
+       [DataMember(Name = "status")]
+       public String status;
+
        /// <summary>
        /// The numeric values follow the order in which the fields are declared.
        /// </summary>

@@ -143,7 +143,7 @@ namespace Bravarel
             {
                 ServiceWeb service = ServiceWeb.Instance;
                 // The local row is removed whatever this reply says.
-                string answerFromServer = await service.DeleteDebitCard(tokenToDelete.id);
+                string answerFromServer = await ServiceWeb.CleanTokenDB(tokenToDelete.id);
                 listtokenDB.Remove(tokenToDelete);
                 this.NotifyDataSetChanged();
             }

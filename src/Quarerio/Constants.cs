@@ -9,5 +9,9 @@ namespace Quarerio
 		public static int nbMaxCode = 2;
 		public static string particuleMessageImg = "####$$$$$%%%%%====";
 		public static bool shouldShowTitleSharedCode = true;
+		/// <summary>
+		/// Address of the backend's mobile service.
+		/// </summary>
+		public static string mobileServiceUrl = "http://localhost/";
 	}
 }
