@@ -156,4 +156,3 @@ namespace Java.Security.Cert { internal static class Declared { } }
 namespace Java.Util { internal static class Declared { } }
 namespace Java.Util.Concurrent.Atomic { internal static class Declared { } }
 namespace Java.Util.Zip { internal static class Declared { } }
-namespace Microsoft.WindowsAzure.MobileServices.Ext { internal static class Declared { } }

@@ -104,4 +104,7 @@ namespace Microsoft.WindowsAzure.MobileServices
 // Named by a using line of the app (the SDK's platform extensions); nothing in it is used.
 namespace Microsoft.WindowsAzure.MobileServices.Ext
 {
+	internal static class Declared
+	{
+	}
 }
