@@ -26,6 +26,8 @@ var commands = new Dictionary<string, Action<string[]>>
 	["notification"] = a => Device.TapNotification(int.Parse(a[1])),
 };
 
+// The app's Personal folder is HOME, as .NET takes it from XDG_DOCUMENTS_DIR.
+Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetEnvironmentVariable("HOME"));
 Run(() => Device.Launch(typeof(Bravarel.SplashActivity).Assembly));
 string line;
 while ((line = Console.ReadLine()) != null)

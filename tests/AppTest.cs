@@ -18,7 +18,9 @@ public abstract class AppTest
 
 	protected AppTest()
 	{
-		Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("bravarel").FullName);
+		string home = Directory.CreateTempSubdirectory("bravarel").FullName;
+		Environment.SetEnvironmentVariable("HOME", home);
+		Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
 		Environment.SetEnvironmentVariable("BACKEND_STORE", null);
 		Language("en-US");
 		Set(typeof(LocalDatabase), "instance", null);

@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>The phone's own storage: the local database, the session files, the settings file and the timer files.</summary>
 public class StorageTest : AppTest
 {
-	readonly LocalDatabase db = LocalDatabase.Instance;
+	LocalDatabase db => LocalDatabase.Instance;
 
 	void Code(string code, string id, bool mine) => db.addNewCodeInsideCodeDB(code, id, 1, mine ? "me" : "bob", "", "", 0, false, false, mine, "me", false, "0", false, "");
 
