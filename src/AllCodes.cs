@@ -166,7 +166,7 @@ namespace Bravarel
 			{
 				PlaqueWithMsg pwm = new PlaqueWithMsg(code);
 				LocalDatabase localdb = LocalDatabase.Instance;
-				pwm.msgRead = localdb.isDisucssionUnread(code.IdCodeAzure);
+				pwm.msgRead = !localdb.isDisucssionUnread(code.IdCodeAzure);
 				listCodeAzureFunc.Add(pwm);
 
 			}
@@ -503,8 +503,7 @@ namespace Bravarel
 
 		/// <summary>
 		/// Accepts codes of 1 to 20 characters that are not already among the user's own codes. On
-		/// a length error the Validate button is made clickable again so the user can retry. The
-		/// duplicate branch does not re-enable it.
+		/// any refusal the Validate button is made clickable again so the user can retry.
 		/// </summary>
 		public void sendCodeToDB(EditText plaqueTxt, EditText descriptionCode, Android.Widget.Button buttonV)
 		{
@@ -546,6 +545,7 @@ namespace Bravarel
 			else
 			{
 				Toast.MakeText(MainActivity, MainActivity.Resources.GetString(MainActivity.Resources.GetIdentifier("err30C" + additif, "string", PackageName)), ToastLength.Short).Show();
+				buttonV.Clickable = true;
 			}
 		}
 
