@@ -18,10 +18,9 @@ namespace Bravarel
         CheckBox s1, s2, s3, s4;
 
         /// <summary>
-        /// This constructor overload writes the current static values to the file instead of
-        /// reading it, so building the adapter saves whatever is in memory at that moment.
+        /// Reads the saved file into the shared static values, so the boxes show what was saved.
         /// </summary>
-        Reglages reglages = new Reglages(ServiceWeb.Utilisateur);
+        Reglages reglages = new Reglages();
         /// <summary>
         /// Never assigned or read in the shown code.
         /// </summary>

@@ -79,6 +79,7 @@ namespace Bravarel
 			// suffix must exist as a string resource.
 			var values = new string[] {
 				this.Resources.GetString(this.Resources.GetIdentifier("compte" + additif, "string", this.PackageName)),
+				this.Resources.GetString(this.Resources.GetIdentifier("paiement" + additif, "string", this.PackageName)),
 				this.Resources.GetString(this.Resources.GetIdentifier("debloquer" + additif, "string", this.PackageName)),
 				this.Resources.GetString(this.Resources.GetIdentifier("recommander" + additif, "string", this.PackageName)), 
 				this.Resources.GetString(this.Resources.GetIdentifier("contact" + additif, "string", this.PackageName))
@@ -99,6 +100,8 @@ namespace Bravarel
 
 
 			listReglages.Adapter = adaptater;
+			var notifications = additif == "_fr" ? new[] { "Alertes", "Vibrations", "Sons", "Afficher l'apperçu" } : new[] { "Alerts", "Vibrations", "Sounds", "Show Preview" };
+			FindViewById<ListView> (Resource.Id.listNotifications).Adapter = new NotificationAdapter (this, notifications.ToList ());
 
 			linearBtn = FindViewById<LinearLayout> (Resource.Id.linearLayout1);
 			linearBtn.Click += delegate {
