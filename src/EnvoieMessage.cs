@@ -24,19 +24,26 @@ namespace Bravarel
         /// </summary>
         public async Task letSendMessages()
         {
-            LocalDatabase db = LocalDatabase.Instance;
-            ServiceWeb sw = ServiceWeb.Instance;
-            foreach (MessagesDB m in db.getMessagesNotSent())
+            foreach (MessagesDB m in LocalDatabase.Instance.getMessagesNotSent())
             {
-                Message message = m.convertMessageDBToMessage();
-                message.idCodeAzure = m.codeDiscussion;
-                message.shared = m.sharedcode;
-                JToken reply = await sw.SendMessagePrivate(message, m.idrecepteur, m.uniquephoneid);
-                if (sw.Parse(reply, "message").Contains("Message Sent"))
-                {
-                    m.msgsent = true;
-                    db.updateMessagesDB(m);
-                }
+                await sendMessage(m);
+            }
+        }
+
+        /// <summary>
+        /// Sends one stored message written here; it counts as sent on the backend's "Message Sent".
+        /// </summary>
+        public async Task sendMessage(MessagesDB m)
+        {
+            ServiceWeb sw = ServiceWeb.Instance;
+            Message message = m.convertMessageDBToMessage();
+            message.idCodeAzure = m.codeDiscussion;
+            message.shared = m.sharedcode;
+            JToken reply = await sw.SendMessagePrivate(message, m.idrecepteur, m.uniquephoneid);
+            if (sw.Parse(reply, "message").Contains("Message Sent"))
+            {
+                m.msgsent = true;
+                LocalDatabase.Instance.updateMessagesDB(m);
             }
         }
 
