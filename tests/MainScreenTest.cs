@@ -12,12 +12,6 @@ using Id = Bravarel.Resource.Id;
 /// </summary>
 public class MainScreenTest : AppTest
 {
-	/// <summary>
-	/// .NET takes HOME/Documents as the Personal folder, and the working folder (shared by all tests)
-	/// when it is missing: made here so that each test's database and session files are its own.
-	/// </summary>
-	public MainScreenTest() => Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents"));
-
 	/// <summary>A code on the backend and on this phone, the user's own or another user's; returns its id.</summary>
 	static string Code(string code, bool mine = true, int shared = 0)
 	{

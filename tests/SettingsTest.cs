@@ -9,12 +9,6 @@ using Xunit;
 /// </summary>
 public class SettingsTest : AppTest
 {
-	/// <summary>
-	/// .NET on Linux takes HOME/Documents as the Personal folder when it exists, else the current
-	/// folder, which every test would share; this gives each test its own.
-	/// </summary>
-	public SettingsTest() => Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents"));
-
 	static string Saved => File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "mesReglages.txt"));
 
 	/// <summary>The notification boxes as shown, "x" checked, " " not.</summary>

@@ -16,8 +16,6 @@ public class TextingTest : AppTest
 
 	public TextingTest()
 	{
-		// The Personal folder is HOME/Documents since .NET 8, and it counts only once it exists.
-		Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Documents"));
 		bob = SignedIn("bob");
 		alice = SignedIn("alice");
 		code = Row(new Plaque { plaque = "AL1", idUtilisateur = alice.id, pseudo = "alice", status = 1 });
