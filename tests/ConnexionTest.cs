@@ -1,0 +1,68 @@
+using Android;
+using Bravarel;
+using Xunit;
+
+/// <summary>
+/// .NET on Linux takes the Personal folder from XDG_DOCUMENTS_DIR, else HOME/Documents, and answers
+/// "" when that is missing: the app's files then land in the working folder that all tests share.
+/// Pointing it at the HOME that AppTest made gives each test the new phone it means.
+/// </summary>
+public abstract class PhoneTest : AppTest, IDisposable
+{
+	protected PhoneTest() => Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetEnvironmentVariable("HOME"));
+
+	public void Dispose() => Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", null);
+}
+
+public class ConnexionTest : PhoneTest
+{
+	static void Fill(string mail, string password, string pseudo = "")
+	{
+		Device.Type("mail", mail);
+		Device.Type("pseudo", pseudo);
+		Device.Type("password", password);
+	}
+
+	[Fact]
+	public void ANewUserSignsUpThenLogsInAndTheSessionIsSaved()
+	{
+		Device.Start("ConnexionActivity");
+		Fill("bob@mail.example", "secret1", "bob");
+		Device.Tap("signup");
+		Assert.Contains("toast: Account created, you can log in.", Shown());
+
+		Device.Tap("login");
+		Assert.Equal("MainActivity", Device.Top.GetType().Name);
+		var session = new ConnecteOuPas();
+		Assert.Equal(ServiceWeb.Utilisateur.id, session.getId());
+		Assert.NotEmpty(session.getId());
+		Assert.Equal(("bob", "bob@mail.example", "secret1", ServiceWeb.registrationId), (session.getIdentifiant(), session.getEmail(), session.DataReadingPass(), session.getRegistratonId()));
+		Assert.True(session.isConnected().Result);
+	}
+
+	[Theory]
+	[InlineData("alice@mail.example", "wrong12", "toast: Wrong password.")]
+	[InlineData("nobody@mail.example", "secret1", "toast: No account uses this e-mail address.")]
+	public void AWrongPasswordOrAnUnknownMailIsRefusedWithItsMessage(string mail, string password, string toast)
+	{
+		Assert.Equal("OK", Service.InscriptionCar("alice@mail.example", "alice", "secret1").Result);
+		Device.Start("ConnexionActivity");
+		Fill(mail, password);
+		Device.Tap("login");
+		Assert.Equal(new[] { "activity: ConnexionActivity", toast }, Shown());
+		Assert.False(new ConnecteOuPas().isConnectedBefore());
+	}
+
+	[Fact]
+	public void AChangedPasswordEndsTheSession()
+	{
+		Device.Start("ConnexionActivity");
+		Assert.Equal("OK", Service.InscriptionCar("alice@mail.example", "alice", "secret1").Result);
+		Fill("alice@mail.example", "secret1");
+		Device.Tap("login");
+		Assert.True(new ConnecteOuPas().isConnected().Result);
+
+		Assert.Equal("OK", Service.ChangerMdp("alice@mail.example", "another1").Result);
+		Assert.False(new ConnecteOuPas().isConnected().Result);
+	}
+}
