@@ -44,8 +44,8 @@ namespace Bravarel
 			public const int addnewcard = 0x7f040001;
 			public const int AddNewCardChecked = 0x7f040002;
 			public const int AddNewCardLayout = 0x7f040003;
-			public const int backbtn = 0x7f040004;
-			public const int backBtn = 0x7f040005;
+			public const int backBtn = 0x7f040004;
+			public const int backbtn = 0x7f040005;
 			public const int blabla = 0x7f040006;
 			public const int btn_backNC = 0x7f040007;
 			public const int btn_envoyerMail = 0x7f040008;

@@ -169,7 +169,7 @@ namespace Android
 		{
 			int value = id == "list" ? Android.Resource.Id.List : ResourceFiles.Id("id", id);
 			var root = TopDialog != null ? TopDialog.content : Top?.content;
-			return root?.FindViewById<View>(value) ?? throw new ArgumentException("no view " + id + " on the screen");
+			return (value == 0 ? null : root?.FindViewById<View>(value)) ?? throw new ArgumentException("no view " + id + " on the screen");
 		}
 
 		public static void Tap(string id) => Run(() => Click(Find(id)));
