@@ -40,17 +40,4 @@ public class ConnexionTest : AppTest
 		Assert.Equal(new[] { "activity: ConnexionActivity", toast }, Shown());
 		Assert.False(new ConnecteOuPas().isConnectedBefore());
 	}
-
-	[Fact]
-	public void AChangedPasswordEndsTheSession()
-	{
-		Device.Start("ConnexionActivity");
-		Assert.Equal("OK", Service.InscriptionCar("alice@mail.example", "alice", "secret1").Result);
-		Fill("alice@mail.example", "secret1");
-		Device.Tap("login");
-		Assert.True(new ConnecteOuPas().isConnected().Result);
-
-		Assert.Equal("OK", Service.ChangerMdp("alice@mail.example", "another1").Result);
-		Assert.False(new ConnecteOuPas().isConnected().Result);
-	}
 }

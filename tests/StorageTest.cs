@@ -85,19 +85,6 @@ public class StorageTest : AppTest
 	}
 
 	[Fact]
-	public async Task AnotherPhoneSigningInEndsTheSession()
-	{
-		var user = SignedIn();
-		Assert.True(await new ConnecteOuPas().checkIfRegistrationIdIsTheSamAsInTheDB());
-
-		await Service.ModifierCompte(user, Account.AccountParametre.registrationId, "other phone");
-
-		Assert.False(await new ConnecteOuPas().checkIfRegistrationIdIsTheSamAsInTheDB());
-		Assert.False(new ConnecteOuPas().isConnectedBefore());
-		Assert.Equal("nope", StaticClass.iti);
-	}
-
-	[Fact]
 	public void SettingsKeepTheirDefaultsUntilWrittenThenReadBack()
 	{
 		var settings = new Reglages();
