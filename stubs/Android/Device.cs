@@ -35,7 +35,8 @@ namespace Android
 		public static bool Online { get; set; } = true;
 
 		public static Activity Top => Stack.Count == 0 ? null : Stack[Stack.Count - 1];
-		public static Dialog TopDialog => Dialogs.Count == 0 ? null : Dialogs[Dialogs.Count - 1];
+		/// <summary>The last dialog shown over the top activity (a dialog shows in its activity's window).</summary>
+		public static Dialog TopDialog => Dialogs.LastOrDefault(d => d.context == Top);
 
 		internal static Assembly App => app ??= AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetCustomAttribute<Android.Runtime.ResourceDesignerAttribute>() != null);
 
