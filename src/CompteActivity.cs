@@ -240,7 +240,7 @@ namespace Bravarel
 						t.Show ();
 					}
 
-					// The dialog closes once ChangeMDP returns, whether or not it answered "OK".
+					// The dialog closes once ChangerMdp returns, whether or not it answered "OK".
 					// On the error toasts below it stays open so the user can retry.
 					myDialog.Dismiss ();
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -77,9 +79,28 @@ namespace Bravarel
             session.DataWrittingMail(email.Text);
             session.DataWrittingPass(mdp.Text);
             session.DataWrittingSalt(compte.salt);
+            await storeCodes(compte.id);
 
             StartActivity(typeof(MainActivity));
             Finish();
+        }
+
+        /// <summary>
+        /// Stores the user's codes and the codes shared with the user (marked shared) that this
+        /// phone does not hold yet, so that they show among the user's codes.
+        /// </summary>
+        private async Task storeCodes(string id)
+        {
+            LocalDatabase db = LocalDatabase.Instance;
+            List<Plaque> codes = await sw.GetPlaque(id);
+            codes.AddRange(await ServiceWeb.GetAllPlaqueFromSharedUserAsync(id) ?? new List<Plaque>());
+            foreach (Plaque p in codes)
+            {
+                if (db.getCodeDB(p.id) == null)
+                {
+                    db.addNewCodeInsideCodeDB(p.plaque, p.id, p.status, p.idUtilisateur, p.categorie, p.pays, p.nbsharedcode, false, p.isSharedCodeAccepted, true, id, false, p.isverified, p.isSharedCode, p.idCodeAzureSharedCode);
+                }
+            }
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ namespace Bravarel
         /// </summary>
         public async Task letSendMessages()
         {
+            ServiceWeb.Utilisateur.id = string.IsNullOrEmpty(ServiceWeb.Utilisateur.id) ? new ConnecteOuPas().getId() : ServiceWeb.Utilisateur.id;
             foreach (MessagesDB m in LocalDatabase.Instance.getMessagesNotSent())
             {
                 await sendMessage(m);
@@ -49,7 +50,8 @@ namespace Bravarel
 
         /// <summary>
         /// Fetches the user's messages from the backend and stores the ones not stored yet, with
-        /// their code and discussion (marked unread). Returns those new messages.
+        /// their code and discussion (marked unread), then clears them on the backend. Returns
+        /// those new messages.
         /// </summary>
         public async Task<List<MessagesDB>> getAllMessageReceivedSinceThenBoiteMailAcitvityOn()
         {
@@ -77,6 +79,7 @@ namespace Bravarel
                 discussion.lu = false;
                 db.updateDiscussionDB(discussion);
             }
+            ServiceWeb.DeleteDAllMessage(me);
             return received;
         }
     }

@@ -119,9 +119,8 @@ namespace Bravarel
                         Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
                         String item = arg1.Item.TitleFormatted.ToString();
 
-                        // The clicked item is matched by its French title, so a menu inflated from
-                        // the non-French resource never reaches the delete.
-                        if (item.Equals("Supprimer le code") )
+                        // The clicked item is matched by its title in the French or the other menu.
+                        if (item.Equals("Supprimer le code") || item.Equals("Delete the code"))
                         {
                             ServiceWeb sw = ServiceWeb.Instance;
                             // position was captured when the row was built; if the list has

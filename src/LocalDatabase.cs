@@ -30,14 +30,19 @@ namespace Bravarel
             db.CreateTable<MessagesDB>();
         }
 
+        /// <summary>
+        /// The signed-in user's own codes among the rows stored for that user.
+        /// </summary>
         public List<CodeDB> getAllCodeSavedInsideLocalDBBelongsToUser()
         {
-            return db.Table<CodeDB>().Where(c => c.isMyCode).ToList();
+            string me = ServiceWeb.Utilisateur.id;
+            return db.Table<CodeDB>().Where(c => c.isMyCode && c.idUserWhoReceivedMsg == me).ToList();
         }
 
         public List<CodeDB> getAllCodeSavedInsideLocalDBDontBelongToUser()
         {
-            return db.Table<CodeDB>().Where(c => !c.isMyCode).ToList();
+            string me = ServiceWeb.Utilisateur.id;
+            return db.Table<CodeDB>().Where(c => !c.isMyCode && c.idUserWhoReceivedMsg == me).ToList();
         }
 
         public CodeDB getCodeDB(string idcodeazure)

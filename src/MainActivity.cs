@@ -7,6 +7,7 @@ using Android.Net;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Newtonsoft.Json.Linq;
 
 namespace Bravarel
 {
@@ -61,6 +62,9 @@ namespace Bravarel
             setButton(Resource.Id.btnOffers, "mainoffers", () => StartActivity(typeof(OfferActivity)));
             setButton(Resource.Id.btnSettings, "mainsettings", () => StartActivity(typeof(ReglagesActivity)));
             FindViewById<Button>(Resource.Id.btnAdd).Click += delegate { allCodes.NewButtonClicked(); };
+            EditText message = FindViewById<EditText>(Resource.Id.editMessage);
+            message.Hint = text("hintmessage");
+            setButton(Resource.Id.btnEnvoyer, "envoyer", () => sendToSubscribers(message));
 
             listCodes.ItemClick += (sender, e) =>
             {
@@ -113,8 +117,37 @@ namespace Bravarel
             Dialog dialog = new Dialog(this);
             dialog.SetContentView(Resource.Layout.modal_main_list);
             dialog.SetTitle(text("mainsubscriptions"));
-            dialog.FindViewById<ListView>(Resource.Id.listDialog).Adapter = new ListCodeSubscriptioAdapter(abos, this, dialog);
+            ListCodeSubscriptioAdapter adapter = new ListCodeSubscriptioAdapter(abos, this, dialog);
+            dialog.FindViewById<ListView>(Resource.Id.listDialog).Adapter = adapter;
+            EditText code = dialog.FindViewById<EditText>(Resource.Id.editDialog);
+            code.Hint = text("plaque");
+            dialog.FindViewById<Button>(Resource.Id.btnDialog).Click += async delegate
+            {
+                JToken reply = await ServiceWeb.Instance.insertSubscription(code.Text.Trim());
+                string answer = ServiceWeb.Instance.Parse(reply, "message");
+                if (answer == "NOCOD")
+                {
+                    Toast.MakeText(this, text("codeinconnu"), ToastLength.Short).Show();
+                }
+                else if (answer == "OK")
+                {
+                    adapter.addNewSubscriptionIntoList(reply.ToObject<Subscription>());
+                    code.Text = string.Empty;
+                }
+            };
             dialog.Show();
+        }
+
+        /// <summary>
+        /// Sends the text to the subscribers of the selected code, when it is one of the user's own.
+        /// </summary>
+        private async void sendToSubscribers(EditText message)
+        {
+            if (message.Text.Trim() != string.Empty && allCodes.getListOfCodesAzure().Exists(p => p.plaque == codeSelected)
+                && await ServiceWeb.Instance.sendsubscription(codeSelected, message.Text) == "OK")
+            {
+                message.Text = string.Empty;
+            }
         }
 
         protected override void OnResume()

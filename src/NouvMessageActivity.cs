@@ -55,7 +55,7 @@ namespace Bravarel
                 intent.PutExtra("Code", discussion.Code);
                 intent.PutExtra("IdUtilisateur", discussion.IdInterlocuteur);
                 intent.PutExtra("Pseudo", discussion.PseudoInterlocuteur);
-                intent.PutExtra("Status", discussion.status.ToString());
+                intent.PutExtra("Status", plaque.status.ToString());
                 intent.PutExtra("Pays", discussion.Pays);
                 intent.PutExtra("shouldFocusMessageBox", "false");
                 intent.PutExtra("draftmsg", discussion.DraftMessage);

@@ -94,14 +94,46 @@ namespace Bravarel
             NotifyDataSetChanged();
         }
 
+        /// <summary>
+        /// The users the code is shared with, and a nickname field to share it with one more.
+        /// </summary>
         async void showSharedUsers(int position)
         {
-            List<SharedCode> users = await sw.getAllUserWhoHaveSharedCode(list[position].id);
+            PlaqueWithMsg code = list[position];
+            List<SharedCode> users = await sw.getAllUserWhoHaveSharedCode(code.id);
+            code.nbsharedcode = users.Count;
+            saveCode(code);
             Dialog dialog = new Dialog(activity);
             dialog.SetContentView(Resource.Layout.modal_main_list);
-            dialog.SetTitle(list[position].plaque);
-            dialog.FindViewById<ListView>(Resource.Id.listDialog).Adapter = new ListSharedCodeAdapter(users, activity, dialog, this, position);
+            dialog.SetTitle(code.plaque);
+            ListSharedCodeAdapter adapter = new ListSharedCodeAdapter(users, activity, dialog, this, position);
+            dialog.FindViewById<ListView>(Resource.Id.listDialog).Adapter = adapter;
+            EditText nickname = dialog.FindViewById<EditText>(Resource.Id.editDialog);
+            nickname.Hint = texte("pseudodebloquer");
+            dialog.FindViewById<Button>(Resource.Id.btnDialog).Click += async delegate
+            {
+                string pseudo = nickname.Text.Trim();
+                var reply = await ServiceWeb.AddCodeToBeShared(code.id, pseudo);
+                string answer = sw.Parse(reply, "message");
+                if (answer == "NOUSER")
+                {
+                    Toast.MakeText(activity, texte("pseudoinconnu"), ToastLength.Short).Show();
+                }
+                else if (answer == "OK")
+                {
+                    users.Add(new SharedCode { id = sw.Parse(reply, "id"), idplaque = code.id, usernickname = pseudo });
+                    nickname.Text = string.Empty;
+                    code.nbsharedcode = users.Count;
+                    saveCode(code);
+                    adapter.NotifyDataSetChanged();
+                }
+            };
             dialog.Show();
+        }
+
+        string texte(string name)
+        {
+            return activity.GetString(activity.Resources.GetIdentifier(name + new Langue().QuelleLangue(), "string", activity.PackageName));
         }
     }
 }

@@ -530,8 +530,8 @@ namespace Bravarel
         public static MobileServiceClient MobileService = new MobileServiceClient(Quarerio.Constants.mobileServiceUrl);
 
         /// <summary>
-        /// The push registration id of this install. The push service is not rebuilt: a value made
-        /// once per install stands in for it, and the session files keep it.
+        /// The push registration id. The push service is not rebuilt: a new value is made at each
+        /// start, and a saved session gives back the one that it keeps.
         /// </summary>
         public static string registrationId = Guid.NewGuid().ToString("N");
 

@@ -47,6 +47,13 @@ namespace Bravarel
                     UpdateConversation();
                 }
             };
+            Button bloquer = FindViewById<Button>(Resource.Id.btnBloquer);
+            bloquer.Text = texte("bloquer");
+            bloquer.Click += async delegate
+            {
+                string answer = await ServiceWeb.Instance.blockAccount(ServiceWeb.Utilisateur.id, idInterlocuteur);
+                Toast.MakeText(this, texte(answer == "OK" ? "bloque" : "answerIMPOSSIBLE"), ToastLength.Short).Show();
+            };
             readExtras(Intent);
         }
 

@@ -85,14 +85,9 @@ namespace Bravarel
             RelativeLayout checkbox = view.FindViewById<RelativeLayout>(Resource.Id.check);
             checkbox.Visibility = ViewStates.Invisible;
 
-            // These fields are overwritten on each GetView call, so the getters return the card of
-            // the last row drawn, not of the row the user picked.
-            idcard = listtokenDB[position].idcard;
-            id = listtokenDB[position].id;
-
             // Handlers are added each time a row is bound, and recycled views keep earlier ones,
             // so one click can fire several handlers, including for older positions.
-            activateClickableRow(view);
+            activateClickableRow(view, position);
             activateLongClickRow(view, position);
 
             return view;
@@ -192,14 +187,17 @@ namespace Bravarel
        /// <summary>
        /// Selection is single-choice: the previous check mark is hidden first, then the tapped
        /// row's mark toggles. The pay button is green and enabled only while a mark is visible.
+       /// The getters then give the card of the row tapped.
        /// </summary>
-       private void activateClickableRow(View view)
+       private void activateClickableRow(View view, int position)
         {
 
             layoutScroll.Click += (a, b) =>
             {
                 if(cliked)
                 {
+                    idcard = listtokenDB[position].idcard;
+                    id = listtokenDB[position].id;
                     // Hiding the previous mark before looking up this row's means a second tap on
                     // the same row finds it Gone and shows it again, so it cannot be deselected.
                     if (checklayoutselected != null) checklayoutselected.Visibility = ViewStates.Gone;

@@ -28,6 +28,20 @@ public class ConnexionTest : AppTest
 		Assert.True(session.isConnected().Result);
 	}
 
+	[Fact]
+	public void LoggingInOnANewPhoneShowsTheUsersCodesAndThoseSharedWithThem()
+	{
+		var bob = SignedIn("bob");
+		Row(new Plaque { plaque = "BOB1", idUtilisateur = bob.id, status = 1 });
+		var ann = SignedIn("ann");
+		ServiceWeb.AddCodeToBeShared(Row(new Plaque { plaque = "ANN1", idUtilisateur = ann.id, status = 1 }).id, "bob").Wait();
+		Device.Start("ConnexionActivity");
+		Fill("bob@mail.example", "secret1");
+		Device.Tap("login");
+		Assert.Equal(new[] { "BOB1", "ANN1" }, System.Text.RegularExpressions.Regex.Matches(Device.Screen(), "codeText \"(.*)\"").Select(m => m.Groups[1].Value));
+		Assert.True(LocalDatabase.Instance.getAllCodeSavedInsideLocalDBBelongsToUser()[1].isSharedCode);
+	}
+
 	[Theory]
 	[InlineData("alice@mail.example", "wrong12", "toast: Wrong password.")]
 	[InlineData("nobody@mail.example", "secret1", "toast: No account uses this e-mail address.")]

@@ -13,11 +13,11 @@ using Id = Bravarel.Resource.Id;
 public class MainScreenTest : AppTest
 {
 	/// <summary>A code on the backend and on this phone, the user's own or another user's; returns its id.</summary>
-	static string Code(string code, bool mine = true, int shared = 0)
+	static string Code(string code, bool mine = true)
 	{
 		string owner = mine ? ServiceWeb.Utilisateur.id : "bobid";
 		string id = Row(new Plaque { plaque = code, idUtilisateur = owner, status = 1 }).id;
-		LocalDatabase.Instance.addNewCodeInsideCodeDB(code, id, 1, owner, "", "", shared, false, false, mine, ServiceWeb.Utilisateur.id, false, "0", false, "");
+		LocalDatabase.Instance.addNewCodeInsideCodeDB(code, id, 1, owner, "", "", 0, false, false, mine, ServiceWeb.Utilisateur.id, false, "0", false, "");
 		return id;
 	}
 
@@ -50,6 +50,16 @@ public class MainScreenTest : AppTest
 	static string Discussions() => Rows("listDiscussions", r => r.FindViewById<TextView>(Id.ExpediteurText).Text + ": " + r.FindViewById<TextView>(Id.contenu).Text);
 
 	static string Top => Device.Top?.GetType().Name;
+
+	/// <summary>Each text typed in the dialog's field, then its button tapped.</summary>
+	static void Enter(params string[] texts)
+	{
+		foreach (string text in texts)
+		{
+			Device.Type("editDialog", text);
+			Device.Tap("btnDialog");
+		}
+	}
 
 	[Fact]
 	public void StartWithoutSessionOpensTheLoginScreenAlone()
@@ -185,26 +195,43 @@ public class MainScreenTest : AppTest
 	}
 
 	[Fact]
-	public void SubscriptionsAreListedAndOneCanBeDeleted()
+	public void SubscriptionsAreListedAddedByCodeAndDeleted()
 	{
-		Language("fr-FR");
 		var me = SignedIn();
 		Row(new Subscription { iduserwhosubscribes = me.id, idcode = "c1", code = "abc", iduserwhocodebelongs = "bobid" });
-		Row(new Subscription { iduserwhosubscribes = me.id, idcode = "c2", code = "xyz", iduserwhocodebelongs = "bobid" });
+		Row(new Plaque { plaque = "xyz", idUtilisateur = "bobid", status = 1 });
 		Device.Start("MainActivity");
 		Device.Tap("btnSubscriptions");
+		Enter("nope", "xyz");
+		Assert.Contains("toast: This code does not exist.", Shown());
 		Assert.Equal("ABC, XYZ", Rows("listDialog", r => r.FindViewById<TextView>(Id.codeSubscription).Text));
-		Device.Row("listDialog", 0, "subscriptionLayoutCode", true);
-		Device.MenuItem("Supprimer le code");
-		Assert.Equal("XYZ", Rows("listDialog", r => r.FindViewById<TextView>(Id.codeSubscription).Text));
-		Assert.Equal("xyz", Service.getAllAbos(me.id).Result.Single().code);
+		Device.Row("listDialog", 1, "subscriptionLayoutCode", true);
+		Device.MenuItem("Delete the code");
+		Assert.Equal("ABC", Rows("listDialog", r => r.FindViewById<TextView>(Id.codeSubscription).Text));
+		Assert.Equal("abc", Service.getAllAbos(me.id).Result.Single().code);
+	}
+
+	[Fact]
+	public void AMessageGoesToTheSubscribersOfTheSelectedOwnCode()
+	{
+		var me = SignedIn();
+		string id = Code("AB1");
+		Row(new Subscription { iduserwhosubscribes = "catid", idcode = id, code = "AB1", iduserwhocodebelongs = me.id });
+		Device.Start("MainActivity");
+		Device.Type("editMessage", "Car wash on Monday");
+		Device.Tap("btnEnvoyer");
+		Assert.Empty(ServiceWeb.GetAllMyMessage("catid").Result);
+		Device.Item("listCodes", 0);
+		Device.Tap("btnEnvoyer");
+		var sent = Assert.Single(ServiceWeb.GetAllMyMessage("catid").Result);
+		Assert.Equal(("Car wash on Monday", "4", id), (sent.Contenu, sent.Type, sent.IdPlaque));
 	}
 
 	[Fact]
 	public void SharedUsersOfACodeAreListedAndOneCanBeRemoved()
 	{
 		SignedIn();
-		string id = Code("AB1", shared: 2);
+		string id = Code("AB1");
 		Row(new SharedCode { idplaque = id, usernickname = "bob", idu = "bobid", isaccepted = 1 });
 		Row(new SharedCode { idplaque = id, usernickname = "carl", idu = "carlid", isaccepted = 1 });
 		Device.Start("MainActivity");
@@ -217,6 +244,22 @@ public class MainScreenTest : AppTest
 		Device.Back();
 		Assert.Contains("Button btnSharedUsers \"1\"", Device.Screen());
 		Assert.Equal(1, LocalDatabase.Instance.getCodeDB(id).nbsharedcode);
+	}
+
+	[Fact]
+	public void ACodeIsSharedByNicknameAndAnUnknownOneRefused()
+	{
+		SignedIn("bob");
+		SignedIn();
+		string id = Code("AB1");
+		Device.Start("MainActivity");
+		Device.Row("listCodes", 0, "btnSharedUsers");
+		Enter("nobody", "bob");
+		Assert.Contains("toast: This nickname does not exist.", Shown());
+		Assert.Equal("bob", Rows("listDialog", r => r.FindViewById<TextView>(Id.nom).Text));
+		Assert.Equal("bob", Service.getAllUserWhoHaveSharedCode(id).Result.Single().usernickname);
+		Device.Back();
+		Assert.Contains("Button btnSharedUsers \"1\"", Device.Screen());
 	}
 
 	[Fact]
@@ -252,6 +295,7 @@ public class MainScreenTest : AppTest
 		string date = DateTime.UtcNow.AddMinutes(-5).ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 		Row(new Message { Id = "m1", IdPlaque = id, Contenu = "hello", DateEnvoi = date, IdUtilisateur = "bobid", Pseudo = "bob", IdRecepteur = me.id, Type = "1" });
 		Device.Network(true);
+		Assert.Empty(ServiceWeb.GetAllMyMessage(me.id).Result);
 		Assert.Equal(">AB2!, AB1", Codes());
 		Assert.Equal("Bob: hello", Discussions());
 

@@ -235,6 +235,7 @@ public class SettingsTest : AppTest
 	{
 		var me = SignedIn();
 		Card(me, "4242");
+		Card(me, "1881");
 		Row(new Offres { id = "o1", title = "Big pack", price = "9.99", prestation = "10 more codes", langue = "en", importance = "3", nbcode = "10" });
 		Device.Start("OfferActivity");
 		Device.Row("list", 0, "layoutmodif");
@@ -245,6 +246,7 @@ public class SettingsTest : AppTest
 		Assert.False(View<Button>("buttonToPayThisOffre").Enabled);
 		Device.Row("list", 0, "layoutmodif");
 		Assert.True(View<Button>("buttonToPayThisOffre").Enabled);
+		Assert.Equal("card_4242", ((TokenDBAdapter)View<ListView>("list").Adapter).getIdCardSelected());
 		Device.Tap("buttonToPayThisOffre");
 		Assert.Equal("2", ServiceWeb.GetCodeOfFreelan(me.id).Result);
 		Assert.Empty(Stored<Packagepaid>());

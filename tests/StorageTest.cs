@@ -6,15 +6,18 @@ public class StorageTest : AppTest
 {
 	LocalDatabase db => LocalDatabase.Instance;
 
-	void Code(string code, string id, bool mine) => db.addNewCodeInsideCodeDB(code, id, 1, mine ? "me" : "bob", "", "", 0, false, false, mine, "me", false, "0", false, "");
+	void Code(string code, string id, bool mine, string phoneUser = "me") => db.addNewCodeInsideCodeDB(code, id, 1, mine ? phoneUser : "bob", "", "", 0, false, false, mine, phoneUser, false, "0", false, "");
 
 	MessagesDB Text(string pays, string content, string type = "1") => db.addNewMsgInsideMessagesDB("c1", "", content, "me", "alice", "05/03/2017 14:07:09", "bob", pays, "", true, type, 0, false, false);
 
 	[Fact]
-	public void CodesAreSplitBetweenMineAndOthers()
+	public void CodesAreSplitBetweenMineAndOthersOfTheSignedInUser()
 	{
+		ServiceWeb.Utilisateur.id = "me";
 		Code("AB123", "c1", true);
 		Code("XY789", "c2", false);
+		Code("ANN1", "c4", true, "ann");
+		Code("ANN2", "c5", false, "ann");
 
 		Assert.Equal(new[] { "AB123" }, db.getAllCodeSavedInsideLocalDBBelongsToUser().Select(c => c.Code));
 		Assert.Equal(new[] { "XY789" }, db.getAllCodeSavedInsideLocalDBDontBelongToUser().Select(c => c.Code));

@@ -134,6 +134,20 @@ public class TextingTest : AppTest
 	}
 
 	[Fact]
+	public void BlockingTheOtherUserKeepsTheirTextsAwayUntilUnblockedByPseudo()
+	{
+		Open();
+		Device.Tap("btnBloquer");
+		Assert.Contains("toast: User blocked.", Shown());
+		BobWrites("Still me");
+		Assert.Empty(ServiceWeb.GetAllMyMessage(alice.id).Result);
+		Device.Start("DebloquerActivity");
+		Device.Type("editPseudo", "bob");
+		Device.Tap("btnDebloquer");
+		Assert.Contains("toast: User unblocked.", Shown());
+	}
+
+	[Fact]
 	public void NewMessageFindsTheCodeThenOpensTheConversation()
 	{
 		SignedIn("carol");
@@ -157,6 +171,19 @@ public class TextingTest : AppTest
 	}
 
 	[Fact]
+	public void NewMessageToASwitchedOffCodeSaysSo()
+	{
+		code.status = 0;
+		ServiceWeb.MobileService.GetTable<Plaque>().UpdateAsync(code).Wait();
+		SignedIn("carol");
+		Device.Start("NouvMessageActivity");
+		Device.Type("txtPlaque", "AL1");
+		Device.Type("editMessage", "Your lights are on");
+		Device.Tap("btnEnvoyer");
+		Assert.Equal(Android.Views.ViewStates.Visible, View<Android.Widget.TextView>("statuscode").Visibility);
+	}
+
+	[Fact]
 	public void NetworkBackWhileTheConversationShowsSendsTheTextWrittenOfflineAndShowsTheNewOnes()
 	{
 		Open();
@@ -173,6 +200,19 @@ public class TextingTest : AppTest
 		Assert.Contains("Hello alice", Device.Screen());
 		Assert.True(LocalDatabase.Instance.getDiscussionDB(Pays).lu);
 		Assert.Empty(Device.Notifications);
+	}
+
+	[Fact]
+	public void NetworkBackWithTheAppClosedSendsTheTextWrittenOffline()
+	{
+		Open();
+		Device.Network(false);
+		Device.Type("editMessage", "Are you there?");
+		Device.Tap("btnEnvoyer");
+		Device.Back();
+		ServiceWeb.Utilisateur = new Account();
+		Device.Network(true);
+		Assert.Single(BobReceived(), m => m.Contenu == "Are you there?");
 	}
 
 	[Fact]

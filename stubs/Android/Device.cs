@@ -27,8 +27,6 @@ namespace Android
 		internal static readonly NotificationManager NotificationManager = new NotificationManager();
 		/// <summary>What the screen shows that the host prints after each command (toasts, intents leaving the app, errors).</summary>
 		public static readonly List<string> Output = new List<string>();
-		public static readonly List<Intent> LeftApp = new List<Intent>();
-		public static readonly List<Exception> Errors = new List<Exception>();
 		public static readonly SortedDictionary<int, Notification> Notifications = new SortedDictionary<int, Notification>();
 
 		/// <summary>The device's network state, switched by the host.</summary>
@@ -82,7 +80,6 @@ namespace Android
 		{
 			if (intent.Component == null)
 			{
-				LeftApp.Add(intent);
 				Output.Add("intent: " + intent);
 				return;
 			}
@@ -303,7 +300,6 @@ namespace Android
 					try { item.callback(item.state); }
 					catch (Exception e)
 					{
-						Errors.Add(e);
 						Output.Add("error: " + e.GetBaseException().Message);
 					}
 				}

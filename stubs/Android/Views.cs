@@ -37,8 +37,6 @@ namespace Android.Views
 			return LongClick != null;
 		}
 
-		internal void Focus(bool hasFocus) => FocusChange?.Invoke(this, new FocusChangeEventArgs(hasFocus));
-
 		public class LongClickEventArgs : EventArgs
 		{
 			public LongClickEventArgs(bool handled) => Handled = handled;

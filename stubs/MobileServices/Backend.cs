@@ -15,7 +15,8 @@ namespace Microsoft.WindowsAzure.MobileServices
 	static class Backend
 	{
 		static readonly object gate = new object();
-		static JObject tables = new JObject();
+		/// <summary>A new store starts with the offers of MobileServices/Offres.json.</summary>
+		static JObject tables = new JObject { ["Offres"] = JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "MobileServices", "Offres.json"))) };
 		static string stored;
 
 		/// <summary>Runs one call against the store at once (loaded before, saved after a change), as a completed or faulted task.</summary>
@@ -217,7 +218,7 @@ namespace Microsoft.WindowsAzure.MobileServices
 			if (plaque == null)
 				return Message("NOCOD");
 			var row = Add("Subscription", new JObject { ["iduserwhosubscribes"] = user, ["iduserwhocodebelongs"] = plaque["idUtilisateur"], ["idcode"] = Key(plaque), ["code"] = code, ["date"] = Now(), ["status"] = "1" });
-			return new JObject { ["message"] = "OK", ["id"] = Key(row) };
+			return new JObject(row.Properties()) { ["message"] = "OK" };
 		}
 
 		static string Unsubscribe(string code, string user) =>

@@ -12,10 +12,8 @@ namespace Microsoft.WindowsAzure.MobileServices
 {
 	public class MobileServiceClient
 	{
-		public MobileServiceClient(string applicationUrl) { ApplicationUrl = applicationUrl; }
-
-		/// <summary>Only kept: the backend runs in process.</summary>
-		public string ApplicationUrl { get; }
+		/// <summary>The backend runs in process, so the address is not used.</summary>
+		public MobileServiceClient(string applicationUrl) { }
 
 		public MobileServiceUser CurrentUser { get; set; }
 
