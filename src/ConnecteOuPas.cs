@@ -88,8 +88,6 @@ namespace Bravarel
                     // Other screens read this flag. The value must stay exactly "nope" for them to
                     // see the forced sign-out.
                     StaticClass.iti = "nope";
-                    // TheEnd leaves the password and salt files on disk. Only the id, mail, pseudo
-                    // and RID files are removed.
                     TheEnd();
                     return false;
                 }
@@ -254,7 +252,7 @@ namespace Bravarel
 
         /// <summary>
         /// Removing connecteOuPas.txt is enough to make every reader return empty. The other
-        /// deletes only tidy the disk.
+        /// deletes clear the disk, the password and salt included.
         /// </summary>
         public void TheEnd()
         {
@@ -295,6 +293,8 @@ namespace Bravarel
             {
 
             }
+            File.Delete(Path.Combine(path, "connecteOuPasPass.txt"));
+            File.Delete(Path.Combine(path, "connecteOuPasSalt.txt"));
         }
 
         /// <summary>

@@ -46,8 +46,7 @@ namespace Bravarel
             this.status=p.Status;
             this.nbsharedcode=p.nbsharedcode;
             this.istransfered=p.istransfered;
-            // Filled from PseudoUser, not from CodeDB.PseudoUserWhoTransfered.
-            this.userwhotransfered=p.PseudoUser;
+            this.userwhotransfered=p.PseudoUserWhoTransfered;
             this.isSharedCode = p.isSharedCode;
             this.isSharedCodeAccepted = p.isSharedCodeAccepted;
             this.isMyCode = p.isMyCode;

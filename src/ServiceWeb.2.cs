@@ -38,7 +38,7 @@ namespace Bravarel
 
         /**
          * permet de changer le mdp si le email est bon et la key est bonne
-         * @return MDP6, MAIL ou OK
+         * @return MDP6, MAIL, OK ou NOK
          **/
 
         public async Task<string> ChangerMdp(string email, string mdp)
@@ -52,8 +52,10 @@ namespace Bravarel
                 return "MDP6";
             else if (Parse(result, "message") != "KEYINV" && Parse(result, "message") == "MAIL")
                 return "MAIL";
-            else
+            else if (Parse(result, "message") == "OK")
                 return "OK";
+            else
+                return "NOK";
         }
 
         /**

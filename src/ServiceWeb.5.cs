@@ -219,10 +219,8 @@ namespace Bravarel
             bool result;
             try
             {
-                List<Account> list = await MobileService.GetTable<Account>()
-                    .Where(x => x.email == mail)
-                    .ToListAsync();
-                result = list[0].motdepasse == password;
+                JObject jo = new JObject { { "email", mail }, { "motdepasse", password } };
+                result = (string)(await MobileService.InvokeApiAsync("motdepasse", jo))["message"] == "OK";
             }
             catch
             {

@@ -38,9 +38,7 @@ namespace Bravarel
                 if (resultdb.Count > 0)
                 {
                     resultdb[0].registrationId = value;
-                    // The update task is not awaited, so a failed update is not caught and true is
-                    // still returned.
-                    MobileService.GetTable<Account>().UpdateAsync(resultdb[0]);
+                    await MobileService.GetTable<Account>().UpdateAsync(resultdb[0]);
                     // Fire-and-forget: updateLastConnection is async void and swallows its own
                     // errors, so nothing here waits for it.
                     this.updateLastConnection("online");

@@ -204,14 +204,10 @@ namespace Bravarel
         {
             try
             {
-                // The new password is built on the client and sent with the request, so the
-                // backend receives it rather than generating one.
-                string CreatedPassWord = CreateRandomPassWord(email);
-
+                // The backend makes the new password and mails it, so none is sent from here.
                 JObject jsonObject = new JObject();
 
                 jsonObject["email"] = email;
-                jsonObject["motdepasse"] = CreatedPassWord;
                 jsonObject["langue"] = langue;
                 
                 var retour = await MobileService.InvokeApiAsync("motdepasseoublie", jsonObject);
@@ -356,10 +352,16 @@ namespace Bravarel
                 {
                     if (existUer.Count > 0)
                     {
+                        string check = await CheckMotDePasse(email, ancienmdp);
+                        if (check != "OK")
+                        {
+                            return check;
+                        }
 
                         // Only the first account matching the email is updated, even if several
                         // share it.
                         existUer[0].identifiant = identifiant;
+                        existUer[0].motdepasse = nouveaumdp;
                         existUer[0].registrationId = registrationId;
                         await MobileService.GetTable<Account>().UpdateAsync(existUer[0]);
                         return "OK";

@@ -27,12 +27,15 @@ public class ServiceWebTest : AppTest
 
 		Assert.Equal("OK", Service.ChangerMdp(alice.email, "another1").Result);
 		Assert.Equal("OK", Service.CheckMotDePasse(alice.email, "another1").Result);
+		Assert.Equal("MDP", Service.changerMdpCar(alice.email, "alice2", "wrong12", "newpass1").Result);
+		Assert.Equal("OK", Service.changerMdpCar(alice.email, "alice2", "another1", "newpass1").Result);
+		Assert.Equal("OK", Service.CheckMotDePasse(alice.email, "newpass1").Result);
 		Assert.Equal("OK", Service.ModifierCompte(alice, Account.AccountParametre.identifiant, "alicia").Result);
 		Assert.Equal("PSEUDO", Service.InscriptionCar("other@mail.example", "alicia", "secret1").Result);
 		Assert.Equal("NOTFIND", Service.ModifierCompte(new Account { email = "nobody@mail.example" }, Account.AccountParametre.identifiant, "x").Result);
 
 		Assert.Equal("DEL", Service.SupprCompte(Account.AccountParametre.id, alice.id).Result);
-		Assert.Equal("ERREUR", Service.CheckMotDePasse(alice.email, "another1").Result);
+		Assert.Equal("ERREUR", Service.CheckMotDePasse(alice.email, "newpass1").Result);
 		Assert.Equal("NOTFIND", Service.SupprCompte(Account.AccountParametre.id, alice.id).Result);
 	}
 

@@ -133,6 +133,7 @@ public class SettingsTest : AppTest
 		Assert.Equal("ConnexionActivity", Device.Top.GetType().Name);
 		Assert.Equal("", new ConnecteOuPas().DataReading());
 		Assert.Equal("", new ConnecteOuPas().DataReadingPseudo());
+		Assert.Empty(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "connecteOuPas*"));
 	}
 
 	[Fact]

@@ -123,11 +123,12 @@ namespace Microsoft.WindowsAzure.MobileServices
 			return new JObject { ["userId"] = Key(a), ["id"] = Key(a), ["email"] = a["email"], ["identifiant"] = a["identifiant"], ["salt"] = a["salt"], ["idstripe"] = a["idstripe"], ["nbcode"] = a["nbcode"] };
 		}
 
-		/// <summary>motdepasse checks the password; motdepasseoublie (change = true) stores the new one.</summary>
+		/// <summary>motdepasse checks the password; motdepasseoublie (change = true) stores the new one,
+		/// or, for a forgotten one (no getemail "false"), one of its own that would be mailed (no mail here).</summary>
 		static JToken Password(JObject b, bool change)
 		{
 			var a = Find("Account", "email", S(b, "email"));
-			string password = S(b, "motdepasse") ?? "";
+			string password = change && S(b, "getemail") != "false" ? Guid.NewGuid().ToString("N")[..8] : S(b, "motdepasse") ?? "";
 			if (a == null || password.Length < 6)
 				return Message(a == null ? "MAIL" : "MDP6");
 			if (change)
