@@ -101,7 +101,7 @@ namespace Bravarel
 						var userIdStripe = await checkIfUserHasStripeAccount (token.Id);
 						// By position, "android" fills the firstname parameter and card.Name fills
 						// lastname.
-						var resultservice = await this.SaveTokenIntoDB (token, card.Last4, card.Type.ToString (), userIdStripe, "android", card.Name);
+						var resultservice = userIdStripe == string.Empty ? string.Empty : await this.SaveTokenIntoDB (token, card.Last4, card.Type.ToString (), userIdStripe, "android", card.Name);
 
 						// Any other value, including an empty string, keeps the user on this
 						// screen with the button enabled.
@@ -147,7 +147,7 @@ namespace Bravarel
 		private async Task <string> checkIfUserHasStripeAccount(string id)
 		{
 			string result = string.Empty;
-			if (ServiceWeb.Utilisateur.idstripe == string.Empty || ServiceWeb.Utilisateur.idstripe == null || 1>0) {
+			if (ServiceWeb.Utilisateur.idstripe == string.Empty || ServiceWeb.Utilisateur.idstripe == null) {
 
 				result = await this.createAccountUtilisateur (id);
 			} else {
@@ -211,11 +211,12 @@ namespace Bravarel
 						{
 							return useridstripe;
 						}
+						utilisateur.idstripe = string.Empty;
 					}
 
 				}
 			} else { var temp = await result.Content.ReadAsStringAsync (); return useridstripe; }
-			return useridstripe;
+			return string.Empty;
 
 
 		}

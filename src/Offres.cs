@@ -59,6 +59,7 @@ namespace Bravarel
         {
             List<Offres> listOffres;
             RelativeLayout layoutScroll;
+            Dictionary<View, int> positions = new Dictionary<View, int>();
             readonly Activity context;
             public OffreAdapter(Activity activity, List<Offres> lo)
             {
@@ -108,22 +109,25 @@ namespace Bravarel
                 textDatePush.Text = listOffres[position].price + "€";
 
                 TextView textDescriptionPush = view.FindViewById<TextView>(Resource.Id.codeamount);
-                // The count is appended to the label, so a recycled view keeps the earlier text
-                // and the count is added again on every bind.
-                textDescriptionPush.Text += listOffres[position].nbcode;
+                // The label is set again with the count on every bind, so a recycled view shows
+                // only the count of the offer it now holds.
+                textDescriptionPush.Text = "Codes : " + listOffres[position].nbcode;
 
                 TextView Price = view.FindViewById<TextView>(Resource.Id.priceservice);
                 Price.Text = listOffres[position].prestation;
 
-                // A new click handler is added on each bind, so a recycled row can open payment
-                // once for each position it has shown.
-                offreClicked(position);
+                // The click handler is added only when a row view is made; a recycled row opens
+                // payment for the offer it now shows.
+                positions[layoutScroll] = position;
+                if (View == null)
+                    offreClicked(position);
                 return view;
             }
             private void offreClicked(int position)
             {
                 layoutScroll.Click += (object a, EventArgs b) =>
                 {
+                    position = positions[(View)a];
                     Intent intentOffrePaid = new Intent();
                     // Only these four fields travel to the payment screen. The offer id is not
                     // included.

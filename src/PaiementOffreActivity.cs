@@ -155,6 +155,7 @@ namespace Bravarel
                 if(savePackageBoutOk)
                     Toast.MakeText(this, "La carte a ete prelevee et votre compte mis a jour", ToastLength.Short).Show();
             }
+            buttonPayOffre.Enabled = true;
 
         }
 
@@ -176,8 +177,8 @@ namespace Bravarel
             {
                 HttpClient client = new HttpClient();
                 string _priceofferfloat = priceoffre.Replace(".", ",");
-                float _priceoffer = float.Parse(_priceofferfloat, new CultureInfo("fr-FR"))*100;
-                string args = _priceoffer.ToString();//prix en string
+                decimal _priceoffer = decimal.Parse(_priceofferfloat, new CultureInfo("fr-FR"))*100;
+                string args = ((int)_priceoffer).ToString(CultureInfo.InvariantCulture);//prix en string
 
                 //si n'a pas d'id stripe?
                 if(ServiceWeb.Utilisateur.idstripe==null || ServiceWeb.Utilisateur.idstripe== string.Empty)
@@ -198,7 +199,7 @@ namespace Bravarel
                 HttpResponseMessage response;
                 try
                 {
-                    response = await client.PostAsync("http://payments.example/charge.php", content);
+                    response = await client.PostAsync("https://payments.example/charge.php", content);
 
                 }
                 catch
@@ -266,6 +267,7 @@ namespace Bravarel
         private void ButtonPayOffreClick(object sender, EventArgs e)
         {
             buttonPayOffre.Text = "En cours de payement";
+            buttonPayOffre.Enabled = false;
             chargeCardAndAddOffer();
             
         }

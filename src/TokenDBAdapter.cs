@@ -30,6 +30,7 @@ namespace Bravarel
         string additif;
         private string PackageName;
         RelativeLayout checklayoutselected = null;
+        Dictionary<View, int> positions = new Dictionary<View, int>();
 
         Langue langue = new Langue();
 
@@ -85,10 +86,14 @@ namespace Bravarel
             RelativeLayout checkbox = view.FindViewById<RelativeLayout>(Resource.Id.check);
             checkbox.Visibility = ViewStates.Invisible;
 
-            // Handlers are added each time a row is bound, and recycled views keep earlier ones,
-            // so one click can fire several handlers, including for older positions.
-            activateClickableRow(view, position);
-            activateLongClickRow(view, position);
+            // Handlers are added only when a row view is made; a recycled view keeps them, and they
+            // act on the position that the view is bound to now.
+            positions[view] = position;
+            if (View == null)
+            {
+                activateClickableRow(view, position);
+                activateLongClickRow(view, position);
+            }
 
             return view;
         }
@@ -97,6 +102,7 @@ namespace Bravarel
         {
             layoutScroll.LongClick += (a,b) =>
             {
+                position = positions[view];
                 creationLongClickDisplayToDelete(position);
             };
             
@@ -159,7 +165,9 @@ namespace Bravarel
                     new KeyValuePair<string, string>("idcard",idcard)
                     });
 
-            var response = await httpClient.PostAsync("https://payment-server.example/deletecard.php", values);
+            try
+            {
+                var response = await httpClient.PostAsync("https://payment-server.example/deletecard.php", values);
 
                 // An empty body counts as failure. A non-empty body must be JSON with "id" equal
                 // to the card id and "deleted" equal to true in any case, otherwise false is
@@ -167,8 +175,9 @@ namespace Bravarel
                 if (response.Content.ReadAsStringAsync().Result != String.Empty)
                 {
                     var json = JObject.Parse(response.Content.ReadAsStringAsync().Result);
-                    // A missing "id" or "deleted" key makes the indexer return null, and ToString
-                    // then throws instead of returning false.
+                    // A missing "id" or "deleted" key makes the indexer return null and ToString
+                    // throw; that, like a reply that is not JSON or an unreachable server, is caught
+                    // below and returns false.
                     if (json["id"].ToString() == idcard && json["deleted"].ToString().ToLower() == "true")
                     {
                         return true;
@@ -182,6 +191,11 @@ namespace Bravarel
                 {
                     return false;
                 }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
        /// <summary>
@@ -196,11 +210,12 @@ namespace Bravarel
             {
                 if(cliked)
                 {
+                    position = positions[view];
                     idcard = listtokenDB[position].idcard;
                     id = listtokenDB[position].id;
-                    // Hiding the previous mark before looking up this row's means a second tap on
-                    // the same row finds it Gone and shows it again, so it cannot be deselected.
-                    if (checklayoutselected != null) checklayoutselected.Visibility = ViewStates.Gone;
+                    // The previous mark is hidden only when another row is tapped, so a second tap
+                    // on the same row finds its mark shown and clears it.
+                    if (checklayoutselected != null && checklayoutselected != view.FindViewById<RelativeLayout>(Resource.Id.check)) checklayoutselected.Visibility = ViewStates.Gone;
                     checklayoutselected = view.FindViewById<RelativeLayout>(Resource.Id.check);
                     if (checklayoutselected.Visibility == ViewStates.Invisible || checklayoutselected.Visibility == ViewStates.Gone)
                     {

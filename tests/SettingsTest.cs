@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Android;
 using Android.Widget;
@@ -17,6 +18,23 @@ public class SettingsTest : AppTest
 	static List<T> Stored<T>() => ServiceWeb.MobileService.GetTable<T>().ToListAsync().Result;
 
 	static TokenDB Card(Account owner, string lastfour) => Row(new TokenDB { idaccount = owner.id, useremail = owner.email, lastfour = lastfour, idcard = "card_" + lastfour });
+
+	/// <summary>The requests the app sent to the payment servers (which never answer), as "URL form".</summary>
+	static List<string> Sent => Requests.Sent;
+
+	sealed class Requests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+	{
+		internal static readonly List<string> Sent = new List<string>();
+		static Requests() => DiagnosticListener.AllListeners.Subscribe(new Requests());
+		public void OnNext(DiagnosticListener listener) { if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this); }
+		public void OnNext(KeyValuePair<string, object> e)
+		{
+			if (e.Key == "System.Net.Http.Request" && e.Value.GetType().GetProperty("Request").GetValue(e.Value) is HttpRequestMessage r)
+				lock (Sent) Sent.Add(r.RequestUri + " " + r.Content.ReadAsStringAsync().Result);
+		}
+		public void OnCompleted() { }
+		public void OnError(Exception error) { }
+	}
 
 	[Theory]
 	[InlineData("fr-FR")]
@@ -212,10 +230,45 @@ public class SettingsTest : AppTest
 		Device.Start("PaiementActivity");
 		Device.Row("list", 0, "layoutmodif", longClick: true);
 		Assert.Contains("dialog: Delete the card", Device.Screen());
+		Shown();
 		Device.Button(1);
+		Assert.Empty(Shown());
 		Assert.Null(Device.TopDialog);
 		Assert.Contains("**** **** **** 4242", Device.Screen());
 		Assert.Single(Stored<TokenDB>());
+	}
+
+	[Fact]
+	public void AddingACardForAUserWithAPaymentAccountSendsItToThatAccount()
+	{
+		var me = SignedIn();
+		Service.ServiceChangeIdStripeAccount(new Account { email = me.email, idstripe = "cus_1" }).Wait();
+		Stripe.StripeClient.IssuesTokens = true;
+		Sent.Clear();
+		Device.Start("PaiementActivity");
+		Device.Tap("NewCard");
+		Device.Tap("AddCard");
+		Device.Type("StripeView", "4242424242424242 12/40 123");
+		Device.Tap("buttonSendToken");
+		Assert.StartsWith("https://cardpayments.example/newcard.php idstripe=cus_1&stripetoken=tok_", Sent.Single());
+		Assert.Empty(Stored<TokenDB>());
+	}
+
+	[Fact]
+	public void PayingAnOfferSendsOneChargeInCentsOverHttpsHoweverFastThePayButtonIsTapped()
+	{
+		var me = SignedIn();
+		Service.ServiceChangeIdStripeAccount(new Account { email = me.email, idstripe = "cus_1" }).Wait();
+		Card(me, "4242");
+		Row(new Offres { title = "Small pack", price = "4.99", prestation = "3 more codes", langue = "en", importance = "3", nbcode = "3" });
+		Device.Start("OfferActivity");
+		Device.Row("list", 0, "layoutmodif");
+		Device.Row("list", 0, "layoutmodif");
+		var pay = View<Button>("buttonToPayThisOffre");
+		Sent.Clear();
+		Device.Run(() => { for (int tap = 0; tap < 2; tap++) if (pay.Enabled) pay.PerformClick(); });
+		Assert.Equal("https://payments.example/charge.php idstripe=cus_1&amount=499&currency=eur&cardid=card_4242&description=Paiement+offre+Small+pack+pour+4.99", Sent.Single());
+		Assert.True(pay.Enabled);
 	}
 
 	[Fact]
