@@ -93,8 +93,9 @@ namespace Bravarel
                     {
                         StaticClass.newmessageinsidetexting = true;
                         // The request code is taken from epoch milliseconds cast to int, so it
-                        // wraps around but differs between calls. This keeps each PendingIntent
-                        // distinct. The argument d is not used.
+                        // wraps around, and messages handled within the same millisecond share it;
+                        // the PendingIntent is then updated with the newer extras (UpdateCurrent).
+                        // The argument d is not used.
                         int requestID = (int)currentTimeMillis(DateTime.Now);
 
                         Android.Net.Uri alarmSound = RingtoneManager.GetActualDefaultRingtoneUri(contextGlobal, RingtoneType.Notification);
@@ -185,7 +186,7 @@ namespace Bravarel
                         resultPendingIntent =
                        PendingIntent.GetActivity(
                                contextGlobal, requestID, getActivityForNotification(m.IdPlaque, m.IdUtilisateur, m.Pseudo, string.Empty, iduserphone, codeChiffrede),
-                       0
+                       PendingIntentFlags.UpdateCurrent
                     );
 
 
@@ -198,7 +199,7 @@ namespace Bravarel
                         resultPendingIntent =
                             PendingIntent.GetActivity(
                                     contextGlobal, requestID, new Intent(contextGlobal, typeof(MainActivity)),
-                            0
+                            PendingIntentFlags.UpdateCurrent
                          );
 
 
@@ -213,7 +214,7 @@ namespace Bravarel
                     resultPendingIntent =
                     PendingIntent.GetActivity(
                             contextGlobal, requestID, getActivityForNotification(m.IdPlaque, m.IdUtilisateur, m.Pseudo, "1", iduserphone, codeChiffrede),
-                    0
+                    PendingIntentFlags.UpdateCurrent
                  );
 
                     Notification.InboxStyle inboxStyle = createMessageListNotification(codeChiffrede);
@@ -253,6 +254,7 @@ namespace Bravarel
             String contentNotif;
             foreach (Message m in StaticClass.listeMessageNotif)
             {
+                code = LocalDatabase.Instance.getCodeUsingItsID(m.IdPlaque);
 
                 if (String.Equals(m.Type, "2") || string.Equals(m.Type, "22"))
                 {

@@ -99,8 +99,9 @@ namespace Bravarel
                 layoutScroll = view.FindViewById<LinearLayout>(Resource.Id.subscriptionLayoutCode);
 
                 // display a popup menu on long click
-                layoutScroll.LongClick += delegate {
-                    PopupMenu menu = new PopupMenu(context, layoutScroll);
+                Subscription subscription = listeConversation[position];
+                layoutScroll.LongClick += (sender, e) => {
+                    PopupMenu menu = new PopupMenu(context, (View)sender);
                     if(langue.QuelleLangue() == "_fr")
                         menu.MenuInflater.Inflate(Resource.Menu.popup_menus_editonly_fr, menu.Menu);
                     else
@@ -123,16 +124,15 @@ namespace Bravarel
                         if (item.Equals("Supprimer le code") || item.Equals("Delete the code"))
                         {
                             ServiceWeb sw = ServiceWeb.Instance;
-                            // position was captured when the row was built; if the list has
-                            // changed since, this can refer to another subscription or go out of
-                            // range.
-                            bool isDeleted = await sw.deleteSubscriptionCodeUsingIdCodeAndIdUser(listeConversation[position].idcode, listeConversation[position].iduserwhosubscribes);
+                            // The subscription of this row is kept rather than its position, which
+                            // an earlier removal can shift.
+                            bool isDeleted = await sw.deleteSubscriptionCodeUsingIdCodeAndIdUser(subscription.idcode, subscription.iduserwhosubscribes);
                             if (isDeleted)
                             {
 
                                 // The local entry is removed only after the server confirms the
                                 // delete, so a failed call leaves the list unchanged.
-                                listeConversation.RemoveAt(position);
+                                listeConversation.Remove(subscription);
                                 this.NotifyDataSetChanged();
                             }
                         }

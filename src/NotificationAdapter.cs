@@ -75,8 +75,8 @@ namespace Bravarel
             {
                 case "Alertes":
                     // s1 to s4 are fields, so only the checkbox from the last row built for each
-                    // setting stays referenced here. Each handler still only changes its own
-                    // setting.
+                    // setting stays referenced here. Each handler therefore reads the state from
+                    // the box that raised it, and only changes its own setting.
                     s1 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
 
                     // Only the exact strings "true" and "false" set the box. Any other stored
@@ -94,7 +94,7 @@ namespace Bravarel
                     // does not trigger a file write.
                     s1.CheckedChange += (sender, e) =>
                     {
-                        if (s1.Checked)
+                        if (e.IsChecked)
                         {
                             reglages.alertes = "true";
                         }
@@ -123,7 +123,7 @@ namespace Bravarel
 
                     s2.CheckedChange += (sender, e) =>
                     {
-                        if (s2.Checked)
+                        if (e.IsChecked)
                         {
                             reglages.vibrations = "true";
                         }
@@ -148,7 +148,7 @@ namespace Bravarel
 
                     s3.CheckedChange += (sender, e) =>
                     {
-                        if (s3.Checked)
+                        if (e.IsChecked)
                         {
                             reglages.Sons = "true";
                         }
@@ -203,7 +203,7 @@ namespace Bravarel
 
                     s1.CheckedChange += (sender, e) =>
                     {
-                        if (s1.Checked)
+                        if (e.IsChecked)
                         {
                             reglages.alertes = "true";
                         }
@@ -229,7 +229,7 @@ namespace Bravarel
 
                     s3.CheckedChange += (sender, e) =>
                     {
-                        if (s3.Checked)
+                        if (e.IsChecked)
                         {
                             reglages.Sons = "true";
                         }

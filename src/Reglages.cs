@@ -117,9 +117,7 @@ namespace Bravarel
                 //on le ré-écrit avec les infos que l'on donne en parametre
                 using (StreamWriter writer = new StreamWriter(filePath, true))
                 {
-                    // Writes the alertesMessages property, not the alerteMessage argument, so this
-                    // line always saves the static value.
-                    writer.WriteLine("AlertesMessage:" + alertesMessages);
+                    writer.WriteLine("AlertesMessage:" + alerteMessage);
                     writer.WriteLine("Alertes:" + alertes);
                     writer.WriteLine("Vibrations:" + vibrations);
                     writer.WriteLine("Sons:" + sons);
@@ -135,7 +133,7 @@ namespace Bravarel
                 //Sinon on l'écrit directement
                 using (StreamWriter writer = new StreamWriter(filePath, true))
                 {
-                    writer.WriteLine("AlertesMessage:" + alertesMessages);
+                    writer.WriteLine("AlertesMessage:" + alerteMessage);
                     writer.WriteLine("Alertes:" + alertes);
                     writer.WriteLine("Vibrations:" + vibrations);
                     writer.WriteLine("Sons:" + sons);

@@ -34,6 +34,7 @@ namespace Bravarel
 		private DisplayImageOptions imgDisplayOptions;
 		private ImageLoaderConfiguration config;
 		public Dictionary<string,Color> dict= new Dictionary<string,Color>();
+		Dictionary<View,EventHandler> clickHandlers = new Dictionary<View,EventHandler>();
 
 		public TextingAdapter (Activity activity,  List<MessagesDB> speakers, TextView tv,string package)
 		{
@@ -155,6 +156,7 @@ namespace Bravarel
 						// Margins from SetMargins are raw pixels and are not scaled by density.
 						LayoutParameters.SetMargins(0,80,0,50);
 						holder.linearLayoutMessage.LayoutParameters  = LayoutParameter;
+						view.FindViewById<TextView>(Resource.Id.buttonSEdesabonnertextview).Text = "Se désabonner";
 						// Type "44" is a type "4" row after a successful unsubscribe, and it keeps
 						// the same bubble with the "Désabonné" label.
 						if(message.type== "44")
@@ -166,6 +168,7 @@ namespace Bravarel
 					}
 				}else{
 					holder.datemsglayout.Visibility = ViewStates.Visible;
+					holder.date.Visibility = ViewStates.Visible;
 	                holder.date.Text = message.dateenvoie;
 					if (langue == "_fr") {
 						holder.date.Text = dt.ToString ("dddd dd/MM", new CultureInfo ("fr"));
@@ -186,6 +189,7 @@ namespace Bravarel
 						RelativeLayout.LayoutParams LayoutParametersBouton = (RelativeLayout.LayoutParams)holder.sedesabonnerbuton.LayoutParameters;
 						LayoutParametersBouton.SetMargins (0, 85, 0, 50);
 						holder.sedesabonnerbuton.LayoutParameters = LayoutParametersBouton;
+						view.FindViewById<TextView> (Resource.Id.buttonSEdesabonnertextview).Text = "Se désabonner";
 						if (message.type == "44") {
 							view.FindViewById<TextView> (Resource.Id.buttonSEdesabonnertextview).Text = "Désabonné";
 							holder.sedesabonnerbuton.SetBackgroundResource (0);
@@ -200,6 +204,7 @@ namespace Bravarel
 
 				}
 
+				holder.heure.Visibility = ViewStates.Visible;
 				if (langue == "_fr") {
 					holder.heure.Text = dt.ToString("HH:mm", new CultureInfo("fr"));
 				}else{
@@ -218,6 +223,7 @@ namespace Bravarel
 					// Own messages show a grey check once sent and a red one until then. Messages
 					// created on sending by another user show their Pseudo instead.
 					if (message.idUtilisateur == ServiceWeb.Utilisateur.id) {
+						holder.statusmsg.Text = string.Empty;
 						holder.linearLayoutMsg.SetBackgroundResource (Resource.Drawable.msgmoiretour);
 						if (message.msgsent) {
 							holder.statusmsg.SetBackgroundResource (Resource.Drawable.checkgris);
@@ -279,11 +285,11 @@ namespace Bravarel
 					holder.linearLayoutMsg.Visibility = ViewStates.Gone;
 					holder.linearLayoutImage.Visibility = ViewStates.Visible;
 					// The handler captures this row's message and opens it full size through
-					// TextingActivity.
-					holder.linearLayoutImage.Click += delegate {
+					// TextingActivity; it replaces the one set for the message the row showed before.
+					setClick (holder.linearLayoutImage, delegate {
 						var urlishere = "file://" + message.contenuMessage;
 						((TextingActivity)context).displayImageBigSize(urlishere);                    
-					};
+					});
 
                 }
 				else if (message.contenuMessage != string.Empty && message.type=="7")//video
@@ -293,9 +299,9 @@ namespace Bravarel
 					holder.contenu.Visibility = ViewStates.Gone;
 					holder.linearLayoutMsg.Visibility = ViewStates.Gone;
 					holder.linearLayoutImage.Visibility = ViewStates.Visible;
-					holder.linearLayoutImage.Click+= delegate { 
+					setClick (holder.linearLayoutImage, delegate { 
                         ((TextingActivity)context).displayVideoBigSize(message.contenuMessage);
-					};                    
+					});                    
                 
             	}
                 else if (message.type == "3")//audio
@@ -357,7 +363,7 @@ namespace Bravarel
 		void addActionClickOnlinearLayoutUnsubsribe(RelativeLayout sedesabonnerbuton,int position){
 			// Runs after the web call completes. On false, neither the database nor the list
 			// changes.
-			sedesabonnerbuton.Click += async delegate {
+			setClick (sedesabonnerbuton, async delegate {
 				ServiceWeb sw = ServiceWeb.Instance;
 				bool result = await sw.deleteSubscriptionCodeUsingIdCodeAndIdUser(StaticClass.idcodeazure,ServiceWeb.Utilisateur.id);
 
@@ -371,7 +377,19 @@ namespace Bravarel
 						{obj.type = "44";});
 					this.NotifyDataSetChanged();
 				}
-			};
+			});
+		}
+
+		/// <summary>
+		/// A recycled row is bound again to another message, so the click handler set on the view
+		/// for the message it showed before is taken off first; a tap then runs only the current one.
+		/// </summary>
+		void setClick(View v, EventHandler handler){
+			EventHandler old;
+			if (clickHandlers.TryGetValue (v, out old))
+				v.Click -= old;
+			clickHandlers [v] = handler;
+			v.Click += handler;
 		}
 
 		public override void NotifyDataSetChanged ()

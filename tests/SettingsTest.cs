@@ -252,4 +252,19 @@ public class SettingsTest : AppTest
 		Assert.Empty(Stored<Packagepaid>());
 		Assert.Equal(2, Quarerio.Constants.nbMaxCode);
 	}
+
+	[Fact]
+	public void NotificationBoxesSaveTheStateOfTheBoxTappedWhenTheListBuiltItsRowsAgain()
+	{
+		Device.Start("ReglagesActivity");
+		Assert.Equal("xxxx", Boxes);
+		var list = View<ListView>("listNotifications");
+		// The list's height wraps its rows, so measuring it builds each row once more, unshown.
+		for (int row = 0; row < 4; row++)
+			list.Adapter.GetView(row, null, list);
+		for (int row = 0; row < 4; row++)
+			Device.Row("listNotifications", row, "chck_reglages");
+		Assert.Equal("    ", Boxes);
+		Assert.Contains("Alertes:false\nVibrations:false\nSons:false\nAfficherAppercu:false\n", Saved);
+	}
 }

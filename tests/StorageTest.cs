@@ -94,11 +94,11 @@ public class StorageTest : AppTest
 		Assert.Equal(("true", "true", ""), (settings.alertes, settings.Sons, settings.GetColumnParam("Sons")));
 
 		settings.Sons = "false";
-		settings.DataWritting(settings.alertesMessages, settings.alertes, settings.vibrations, settings.Sons, settings.AfficherAppercu, settings.Texte, settings.InfobulleMap, settings.InfobullePlaque, settings.InfobulleMessage);
+		settings.DataWritting("Ding", settings.alertes, settings.vibrations, settings.Sons, settings.AfficherAppercu, settings.Texte, settings.InfobulleMap, settings.InfobullePlaque, settings.InfobulleMessage);
 		settings.Sons = "true";
 
 		var read = new Reglages();
-		Assert.Equal("false", read.Sons);
+		Assert.Equal(("false", "Ding"), (read.Sons, read.alertesMessages));
 		Assert.Equal("Sons:false", read.GetColumnParam("Sons"));
 		Assert.Equal("Alertes:true", read.GetColumnParam("Alertes"));
 	}

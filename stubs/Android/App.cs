@@ -163,7 +163,7 @@ namespace Android.App
 		public void CancelAll() => Device.Notifications.Clear();
 	}
 
-	public enum PendingIntentFlags { }
+	public enum PendingIntentFlags { UpdateCurrent = 134217728 }
 
 	public class PendingIntent
 	{
