@@ -190,7 +190,7 @@ namespace Bravarel
                     );
 
 
-                        Notification.InboxStyle inboxStyle = createMessageListNotification(codeChiffrede);
+                        Notification.InboxStyle inboxStyle = createMessageListNotification();
                         mBuilder.SetStyle(inboxStyle);
                         mBuilder.SetContentTitle(m.Pseudo + " - " + codeChiffrede);
                     }
@@ -203,7 +203,7 @@ namespace Bravarel
                          );
 
 
-                        Notification.InboxStyle inboxStyle = createMessageListNotification(codeChiffrede);
+                        Notification.InboxStyle inboxStyle = createMessageListNotification();
                         mBuilder.SetStyle(inboxStyle);
                         mBuilder.SetContentTitle("Messages reçus");
                     }
@@ -217,7 +217,7 @@ namespace Bravarel
                     PendingIntentFlags.UpdateCurrent
                  );
 
-                    Notification.InboxStyle inboxStyle = createMessageListNotification(codeChiffrede);
+                    Notification.InboxStyle inboxStyle = createMessageListNotification();
                     mBuilder.SetStyle(inboxStyle);
                     mBuilder.SetContentTitle(m.Pseudo + " - " + codeChiffrede);
                 }
@@ -246,15 +246,14 @@ namespace Bravarel
         /// <summary>
         /// Créer la notification à partir des derniers messages
         /// </summary>
-        /// <param name="code"></param>
         /// <returns></returns>
-        private Notification.InboxStyle createMessageListNotification(String code)
+        private Notification.InboxStyle createMessageListNotification()
         {
             Notification.InboxStyle inboxstyle = new Notification.InboxStyle();
             String contentNotif;
             foreach (Message m in StaticClass.listeMessageNotif)
             {
-                code = LocalDatabase.Instance.getCodeUsingItsID(m.IdPlaque);
+                String code = LocalDatabase.Instance.getCodeUsingItsID(m.IdPlaque);
 
                 if (String.Equals(m.Type, "2") || string.Equals(m.Type, "22"))
                 {

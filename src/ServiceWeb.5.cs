@@ -219,8 +219,7 @@ namespace Bravarel
             bool result;
             try
             {
-                JObject jo = new JObject { { "email", mail }, { "motdepasse", password } };
-                result = (string)(await MobileService.InvokeApiAsync("motdepasse", jo))["message"] == "OK";
+                result = await Instance.CheckMotDePasse(mail, password) == "OK";
             }
             catch
             {
