@@ -123,7 +123,7 @@ namespace Bravarel
 
 		public async Task<List<TokenDB>> GetCards()
 		{
-			return await GetCreditCards(Bravarel.ServiceWeb.Utilisateur.id, Bravarel.ServiceWeb.Utilisateur.email);
+			return await GetCreditCards(Utilisateur.id, Utilisateur.email);
 		}
 
 		public async Task<List<TokenDB>> GetCreditCards(string id, string email)
@@ -132,8 +132,7 @@ namespace Bravarel
 			{
 				// Only cards matching both the account id and the email are returned. A failed
 				// query gives an empty list.
-				var arbitrary = await MobileService.GetTable<TokenDB>().Where(x => x.idaccount == id && x.useremail == email).ToListAsync();
-				return arbitrary;
+				return await MobileService.GetTable<TokenDB>().Where(x => x.idaccount == id && x.useremail == email).ToListAsync();
 			}
 			catch 
 			{
@@ -145,7 +144,7 @@ namespace Bravarel
 		{
 			try
 			{
-				TokenDB Object = new TokenDB
+				TokenDB card = new TokenDB
 				{
 					idaccount = idAccount,
 					token = token,
@@ -157,7 +156,7 @@ namespace Bravarel
 					lastname = lastname
 				};
 
-				await MobileService.GetTable<TokenDB>().InsertAsync(Object);
+				await MobileService.GetTable<TokenDB>().InsertAsync(card);
 				return "OK";
 			}
 			catch (Exception ex)

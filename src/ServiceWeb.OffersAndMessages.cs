@@ -58,11 +58,11 @@ namespace Bravarel
             string result;
             try
             {
-                TokenDB obj = new TokenDB
+                TokenDB card = new TokenDB
                 {
                     id = id
                 };
-                await MobileService.GetTable<TokenDB>().DeleteAsync(obj);
+                await MobileService.GetTable<TokenDB>().DeleteAsync(card);
                 result = "OK";
             }
             catch
@@ -106,14 +106,14 @@ namespace Bravarel
         {
             try
             {
-                JObject obj = new JObject
+                JObject param = new JObject
                 {
                     {
                         "id",
                         Id
                     }
                 };
-                JToken obj2 = await MobileService.InvokeApiAsync("deleteallmessage", obj);
+                await MobileService.InvokeApiAsync("deleteallmessage", param);
             }
             catch
             {
@@ -125,54 +125,54 @@ namespace Bravarel
             JToken result;
             try
             {
-                JObject obj = new JObject();
-                JToken obj2;
+                JObject param = new JObject();
+                JToken response;
                 if(isshared)
                 {
-                    obj.Add("dateenvoi", dateEnvoi);
-                    obj.Add("idutilisateur", idUtilisateur);
-                    obj.Add("pseudo", Pseudo);
-                    obj.Add("contenu", image);
-                    obj.Add("idr", idrecepteur);
-                    obj.Add("uniquephoneid", string.Empty);
-                    obj.Add("idcodeazure", idcodeazure);
-                    obj2 = await MobileService.InvokeApiAsync("pushphotoshared201701", obj);
+                    param.Add("dateenvoi", dateEnvoi);
+                    param.Add("idutilisateur", idUtilisateur);
+                    param.Add("pseudo", Pseudo);
+                    param.Add("contenu", image);
+                    param.Add("idr", idrecepteur);
+                    param.Add("uniquephoneid", string.Empty);
+                    param.Add("idcodeazure", idcodeazure);
+                    response = await MobileService.InvokeApiAsync("pushphotoshared201701", param);
                 }
                 else
                 {
-                    obj.Add("iduser", idrecepteur);
-                    obj.Add("plaque", idPlaque);
-                    obj.Add("dateenvoi", dateEnvoi);
-                    obj.Add("idutilisateur", idUtilisateur);
-                    obj.Add("pseudo", Pseudo);
-                    obj.Add("contenu", image);
-                    obj.Add("pays", pays);
-                    obj.Add("idcodeazure", idcodeazure);
-                    obj2 = await MobileService.InvokeApiAsync("pushphoto201609", obj);
+                    param.Add("iduser", idrecepteur);
+                    param.Add("plaque", idPlaque);
+                    param.Add("dateenvoi", dateEnvoi);
+                    param.Add("idutilisateur", idUtilisateur);
+                    param.Add("pseudo", Pseudo);
+                    param.Add("contenu", image);
+                    param.Add("pays", pays);
+                    param.Add("idcodeazure", idcodeazure);
+                    response = await MobileService.InvokeApiAsync("pushphoto201609", param);
                 }
-                string parse = this.Parse(obj2, "message");
-                if (parse.Contains("Status Changed"))
+                string returnedResponse = this.Parse(response, "message");
+                if (returnedResponse.Contains("Status Changed"))
                 {
-                    string p = this.Parse(obj2, "status");
-                    this.updateNewStatusForThisDiscussion(p,idcodeazure);
-                    result = obj2;
+                    string statusReturned = this.Parse(response, "status");
+                    this.updateNewStatusForThisDiscussion(statusReturned,idcodeazure);
+                    result = response;
                 }
-                else if (parse.Contains("Message Sent"))
+                else if (returnedResponse.Contains("Message Sent"))
                 {
-                    result = obj2;
+                    result = response;
                 }
                 else
                 {
-                    JObject obj3 = new JObject();
-                    obj3.Add("message", "NON");
-                    result = obj3;
+                    JObject noRes = new JObject();
+                    noRes.Add("message", "NON");
+                    result = noRes;
                 }
             }
             catch (Exception exx)
             {
-                JObject obj3 = new JObject();
-                obj3.Add("message", "IMP");
-                result = obj3;
+                JObject noResp = new JObject();
+                noResp.Add("message", "IMP");
+                result = noResp;
             }
             return result;
         }
@@ -182,11 +182,10 @@ namespace Bravarel
             List<Message> result;
             try
             {
-                List<Message> list = await MobileService.GetTable<Message>()
+                result = await MobileService.GetTable<Message>()
                     .Take(500)
                     .Where(x => x.IdRecepteur == Id)
                     .ToListAsync();
-                result = list;
             }
             catch (Exception exx)
             {
@@ -229,12 +228,10 @@ namespace Bravarel
         }
         public static async Task<Account> TakeCurrentMail(string email)
         {
-            Account result;
             List<Account> list = await MobileService.GetTable<Account>()
                 .Where(x => x.email == email)
                 .ToListAsync();
-            result = list[0];
-            return result;
+            return list[0];
         }
     }
 }

@@ -142,8 +142,7 @@ namespace Bravarel
             }
             catch
             {
-                List<Plaque> list = new List<Plaque>();
-                return list;
+                return new List<Plaque>();
             }
         }
 
@@ -159,8 +158,7 @@ namespace Bravarel
             }
             catch
             {
-                List<Plaque> list = new List<Plaque>();
-                return list;
+                return new List<Plaque>();
             }
         }
 
@@ -176,8 +174,7 @@ namespace Bravarel
             }
             catch
             {
-                List<Plaque> list = new List<Plaque>();
-                return list;
+                return new List<Plaque>();
             }
         }
 
@@ -250,9 +247,9 @@ namespace Bravarel
                     else{ 
                         // Any other backend reply becomes "NON", so callers see one code for every
                         // unrecognised answer.
-                        JObject jObject3 = new JObject();
-                        jObject3.Add("message", "NON");
-                        return jObject3;
+                        JObject noRes = new JObject();
+                        noRes.Add("message", "NON");
+                        return noRes;
                     }
                 }
                 else
@@ -263,9 +260,9 @@ namespace Bravarel
             catch(Exception ex)
             {
                 string a = ex.ToString();
-                JObject jObject2 = new JObject();
-                jObject2.Add("message", "IMP");
-                return jObject2;
+                JObject noResp = new JObject();
+                noResp.Add("message", "IMP");
+                return noResp;
             }
         }
 

@@ -84,11 +84,11 @@ namespace Bravarel
         public async static Task<List<Plaque>> GetAllPlaqueFromSharedUserAsync (string userid)
         {
             try {
-                JObject x = new JObject();
-                x.Add("userid", userid);
-                x.Add("iduser", "");
+                JObject param = new JObject();
+                param.Add("userid", userid);
+                param.Add("iduser", "");
 
-                var result = await MobileService.InvokeApiAsync("getsharedcode201607", x);
+                var result = await MobileService.InvokeApiAsync("getsharedcode201607", param);
 
                 var data = new List<Plaque>();
 
@@ -118,11 +118,11 @@ namespace Bravarel
 
         public async static Task<bool> hasimageaccess () {
             try {
-                JObject x = new JObject();
+                JObject param = new JObject();
 
-                var result = await MobileService.InvokeApiAsync("getserverinfos", x);
+                var result = await MobileService.InvokeApiAsync("getserverinfos", param);
 
-                if((object)result != null) {
+                if(result != null) {
                     StaticClass.loginImageAccess = result["user"].ToString(); 
                     StaticClass.passwordImageAccess = result["pass"].ToString();
                     return true;
@@ -157,10 +157,10 @@ namespace Bravarel
         {
             try {
 
-                JObject x = new JObject();
-                x.Add("idsharedcode", idAzureSharedcode);
+                JObject param = new JObject();
+                param.Add("idsharedcode", idAzureSharedcode);
 
-                var result = await MobileService.InvokeApiAsync("deletecodeshareduser201607", x);
+                var result = await MobileService.InvokeApiAsync("deletecodeshareduser201607", param);
 
                 return Parse(result, "message") == "OK";
 
@@ -172,10 +172,10 @@ namespace Bravarel
         public async Task<string> deleteSharedCode(string id)
         {
             try {
-                JObject x = new JObject();
-                x.Add("idcodeazure", id);
+                JObject param = new JObject();
+                param.Add("idcodeazure", id);
 
-                var result = await MobileService.InvokeApiAsync("deletesharedcode201607", x);
+                var result = await MobileService.InvokeApiAsync("deletesharedcode201607", param);
 
                 return Parse(result, "Response");
 
@@ -187,11 +187,11 @@ namespace Bravarel
         public async Task<string> GetSharedCodeStatus(string idCodeAzure)
         {
             try {
-                JObject x = new JObject();
-                x.Add("idCodeAzure", idCodeAzure);
-                x.Add("iduser", ServiceWeb.Utilisateur.id);
+                JObject param = new JObject();
+                param.Add("idCodeAzure", idCodeAzure);
+                param.Add("iduser", ServiceWeb.Utilisateur.id);
 
-                var result = await MobileService.InvokeApiAsync("checkstatussharedcode201607", x);
+                var result = await MobileService.InvokeApiAsync("checkstatussharedcode201607", param);
 
                 return Parse(result, "Results");
             } catch {
@@ -203,15 +203,15 @@ namespace Bravarel
         {
             try {
                 
-                JObject x = new JObject();
-                x.Add("idcodeazure", idcodeazure);
-                x.Add("usernickname", usernickname);
+                JObject param = new JObject();
+                param.Add("idcodeazure", idcodeazure);
+                param.Add("usernickname", usernickname);
 
-                var result = await MobileService.InvokeApiAsync("sharecode201607", x);
+                var result = await MobileService.InvokeApiAsync("sharecode201607", param);
 
-                return (JToken)result;
+                return result;
             } catch {
-                return (JToken)string.Empty;
+                return string.Empty;
             }
         }
 

@@ -18,10 +18,10 @@ namespace Bravarel
         {
             try
             {
-                var obj = new JObject();
-                obj.Add("datelastconnection", date);
-                obj.Add("iduser", Utilisateur.id);
-                JToken result = await MobileService.InvokeApiAsync("updatelastconnection201611", obj);
+                var param = new JObject();
+                param.Add("datelastconnection", date);
+                param.Add("iduser", Utilisateur.id);
+                JToken result = await MobileService.InvokeApiAsync("updatelastconnection201611", param);
             }
             catch (Exception)
             {
@@ -111,9 +111,9 @@ namespace Bravarel
         
         public async Task<bool> saveAudioMAJArkAzure(string id, string code)
         {
-            var obj = new JObject();
-            obj.Add("idsharedcodeazure", id);
-            JToken result = await MobileService.InvokeApiAsync("updatesharedcode201607", obj);
+            var param = new JObject();
+            param.Add("idsharedcodeazure", id);
+            JToken result = await MobileService.InvokeApiAsync("updatesharedcode201607", param);
             // Returns true only when the response's "message" field contains "OK"; the code
             // parameter is not sent. Unlike the other calls here, failures are not caught and
             // reach the caller.
@@ -126,24 +126,24 @@ namespace Bravarel
             {
                 if (m != null)
                 {
-                    JObject o = new JObject();
-                    o.Add("dateenvoi", m.DateEnvoi);
-                    o.Add("idutilisateur", m.IdUtilisateur);
-                    o.Add("pseudo", m.Pseudo);
-                    o.Add("contenu", m.Contenu);
-                    o.Add("idr", idinterlocuteur);
-                    o.Add("uniquephoneid", uniquephoneid);
-                    o.Add("idcodeazure", m.idCodeAzure);
+                    JObject param = new JObject();
+                    param.Add("dateenvoi", m.DateEnvoi);
+                    param.Add("idutilisateur", m.IdUtilisateur);
+                    param.Add("pseudo", m.Pseudo);
+                    param.Add("contenu", m.Contenu);
+                    param.Add("idr", idinterlocuteur);
+                    param.Add("uniquephoneid", uniquephoneid);
+                    param.Add("idcodeazure", m.idCodeAzure);
                     JToken result;
                     // Shared and private messages go to separate server endpoints, with the same
                     // payload.
                     if (m.shared)
                     {
-                        result = await MobileService.InvokeApiAsync("pushaudioshared201607", o);
+                        result = await MobileService.InvokeApiAsync("pushaudioshared201607", param);
                     }
                     else
                     {
-                        result = await MobileService.InvokeApiAsync("pushaudio201607", o);
+                        result = await MobileService.InvokeApiAsync("pushaudio201607", param);
                     }
 
                     string pars = Parse(result, "message");
@@ -151,8 +151,8 @@ namespace Bravarel
                     // locally before the server reply is returned.
                     if(pars.Contains("Status Changed"))
                     {
-                        string s = Parse(result, "status");
-                        updateNewStatusForThisDiscussion(s, m.idCodeAzure);
+                        string statusReturned = Parse(result, "status");
+                        updateNewStatusForThisDiscussion(statusReturned, m.idCodeAzure);
                         return result;
                     } else if(pars.Contains("Message Sent"))
                     {
@@ -162,9 +162,9 @@ namespace Bravarel
                     {
                         // Any other reply is turned into {"message":"NON"} so callers can check a
                         // single field.
-                        JObject result2 = new JObject();
-                        result2.Add("message", "NON");
-                        return result2;
+                        JObject noRes = new JObject();
+                        noRes.Add("message", "NON");
+                        return noRes;
                     }
                 }
                 else
@@ -189,9 +189,9 @@ namespace Bravarel
         {
             try
             {
-                var obj = new JObject();
-                obj.Add("idusertalkingto", id);
-                JToken result = await MobileService.InvokeApiAsync("getLastSeenData201611", obj);
+                var param = new JObject();
+                param.Add("idusertalkingto", id);
+                JToken result = await MobileService.InvokeApiAsync("getLastSeenData201611", param);
                 return result;
             }
             catch
@@ -204,10 +204,10 @@ namespace Bravarel
         {
             try
             {
-                var obj = new JObject();
-                obj.Add("code", code);
-                obj.Add("iduserwhosubscribes", Utilisateur.id);
-                JToken result = await MobileService.InvokeApiAsync("insertsubscription", obj);
+                var param = new JObject();
+                param.Add("code", code);
+                param.Add("iduserwhosubscribes", Utilisateur.id);
+                JToken result = await MobileService.InvokeApiAsync("insertsubscription", param);
                 return result;
             }
             catch

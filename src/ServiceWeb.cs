@@ -89,7 +89,7 @@ namespace Bravarel
 
             List<Plaque> mylist = new List<Plaque>();
 
-            // A row missing "id" throws on the int cast. The other fields become null when absent.
+            // A field absent from a row becomes null.
             if (retour != null)
                 mylist = retour.Children<JObject>().Select(x => new Plaque()
                 {
@@ -311,13 +311,13 @@ namespace Bravarel
             List<Account> pseudo;
             // The filter is built as an expression tree so the table query can be sent to the
             // backend as a server-side filter on the "identifiant" column.
-            var idA = Expression.Parameter(typeof(Account));
+            var account = Expression.Parameter(typeof(Account));
             var parameter = Expression.Lambda<Func<Account, bool>>(
                  Expression.Equal(
-                   Expression.PropertyOrField(idA, "identifiant"),
+                   Expression.PropertyOrField(account, "identifiant"),
                    Expression.Constant(identifiant)
                  ),
-                 idA);
+                 account);
             pseudo = await MobileService.GetTable<Account>().Where(parameter).ToListAsync();
             // A name counts as free only when no Account row has it. An empty list means free, and
             // duplicates only matter as a count above zero.
@@ -339,13 +339,13 @@ namespace Bravarel
                     return "IDEX";
                 }
 
-                var id = Expression.Parameter(typeof(Account));
+                var account = Expression.Parameter(typeof(Account));
                 var parameter = Expression.Lambda<Func<Account, bool>>(
                       Expression.Equal(
-                        Expression.PropertyOrField(id, "email"),
+                        Expression.PropertyOrField(account, "email"),
                         Expression.Constant(email)
                       ),
-                      id);
+                      account);
                 List<Account> existUer = await MobileService.GetTable<Account>().Where(parameter).ToListAsync();
 
                 if (existUer != null)
