@@ -368,7 +368,7 @@ namespace Bravarel
 		/// </summary>
 		private void checkIfUpOrDownAndHideButton(AbsListView.ScrollStateChangedEventArgs e)
 		{
-			var item = ((AdapterView)e.View).FirstVisiblePosition;
+			var item = e.View.FirstVisiblePosition;
 
 			// The button is already visible and the list has not moved, so there is nothing to
 			// change.
@@ -393,10 +393,10 @@ namespace Bravarel
 
 		}
 
-		public void changeIsMyCodeListShown(bool iss)
+		public void changeIsMyCodeListShown(bool iscreatingnewcode)
 		{
 
-			isCreatingNewCode = iss;
+			isCreatingNewCode = iscreatingnewcode;
 
 		}
 
@@ -508,7 +508,7 @@ namespace Bravarel
 		public void sendCodeToDB(EditText plaqueTxt, EditText descriptionCode, Android.Widget.Button buttonV)
 		{
 
-			if (((TextView)plaqueTxt).Text.Length > 20)
+			if (plaqueTxt.Text.Length > 20)
 			{
 
 				fctPopShow(
@@ -520,7 +520,7 @@ namespace Bravarel
 				return;
 
 			}
-			else if (((TextView)plaqueTxt).Text == string.Empty)
+			else if (plaqueTxt.Text == string.Empty)
 			{
 
 				fctPopShow(
@@ -531,7 +531,7 @@ namespace Bravarel
 				return;
 			}
 
-			bool plaqueAlreadyIsInside = plaqueAlreadyIn(((TextView)plaqueTxt).Text);
+			bool plaqueAlreadyIsInside = plaqueAlreadyIn(plaqueTxt.Text);
 
 
 
@@ -540,7 +540,7 @@ namespace Bravarel
 			{
 				buttonV.Clickable = false;
 
-				addCodeIntoDatabase(((TextView)plaqueTxt).Text, ((TextView)descriptionCode).Text, buttonV);
+				addCodeIntoDatabase(plaqueTxt.Text, descriptionCode.Text, buttonV);
 			}
 			else
 			{
@@ -625,8 +625,8 @@ namespace Bravarel
 		public void fctPopShow(string titre, string texte)
 		{
 
-			Android.App.AlertDialog.Builder b = new Android.App.AlertDialog.Builder(MainActivity);
-			Android.App.AlertDialog alertDialog = b.Create();
+			Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(MainActivity);
+			Android.App.AlertDialog alertDialog = builder.Create();
 
 
 			alertDialog.SetTitle(titre);

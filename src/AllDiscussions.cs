@@ -50,9 +50,9 @@ namespace Bravarel
         /// <summary>
         /// Forwards the status to the adapter; throws if the list view has no MailAdapter attached.
         /// </summary>
-        public void CodeDiscussionChanged(int st) 
+        public void CodeDiscussionChanged(int status) 
         {
-            ((MailAdapter)ListViewDiscussion.Adapter).updateStatusCodeDiscussion(st);
+            ((MailAdapter)ListViewDiscussion.Adapter).updateStatusCodeDiscussion(status);
         }
 
         /// <summary>
@@ -63,8 +63,8 @@ namespace Bravarel
         {
             StaticClass.listeMessageNotif = new List<Message>();
             StaticClass.isVisibleB = true;
-            LocalDatabase l = LocalDatabase.Instance;
-            listeDiscussionDB = l.getListOfAllDiscussionWithCode(CodeSelected);
+            LocalDatabase localdb = LocalDatabase.Instance;
+            listeDiscussionDB = localdb.getListOfAllDiscussionWithCode(CodeSelected);
 
             // An empty result shows the "no discussion" text instead of leaving a blank list.
             if (listeDiscussionDB.Count == 0)
@@ -118,16 +118,16 @@ namespace Bravarel
         /// to any caller.
         /// </summary>
         private async void checkIfUserConnected() {
-            ConnecteOuPas c = new ConnecteOuPas();
-            bool isConnecte = await c.isConnected();
+            ConnecteOuPas session = new ConnecteOuPas();
+            bool isConnecte = await session.isConnected();
             // User details are copied into the shared ServiceWeb state only when connected;
             // otherwise they keep their previous values.
             if (isConnecte)
             {
-                ServiceWeb.Utilisateur.id = c.getId();
-                ServiceWeb.Utilisateur.identifiant = c.getIdentifiant();
-                ServiceWeb.Utilisateur.registrationId = c.getRegistratonId();
-                ServiceWeb.registrationId = c.getRegistratonId();
+                ServiceWeb.Utilisateur.id = session.getId();
+                ServiceWeb.Utilisateur.identifiant = session.getIdentifiant();
+                ServiceWeb.Utilisateur.registrationId = session.getRegistratonId();
+                ServiceWeb.registrationId = session.getRegistratonId();
 
 
             }

@@ -17,7 +17,7 @@ namespace Bravarel
     /// </summary>
     public class ListCodeSubscriptioAdapter : BaseAdapter<Subscription>
     {
-        List<Subscription> listeConversation;
+        List<Subscription> listeSubscription;
         LinearLayout layoutScroll;
         Activity context;
         Dialog Dial;
@@ -25,7 +25,7 @@ namespace Bravarel
 
         public ListCodeSubscriptioAdapter(List<Subscription> lc, Activity activity, Dialog dialog)
         {
-            this.listeConversation = lc;
+            this.listeSubscription = lc;
             this.context = activity;
             this.Dial = dialog;
 
@@ -43,7 +43,7 @@ namespace Bravarel
         {
             get
             {
-                return listeConversation[position];
+                return listeSubscription[position];
             }
         }
         // override the Count property and
@@ -52,7 +52,7 @@ namespace Bravarel
         {
             get
             {
-                return listeConversation.Count;
+                return listeSubscription.Count;
             }
         }
         /// <summary>
@@ -61,12 +61,12 @@ namespace Bravarel
         /// </summary>
         public void RemoveView(int position)
         {
-            listeConversation.RemoveAt(position);
+            listeSubscription.RemoveAt(position);
             this.NotifyDataSetChanged();
         }
         public void updateList(List<Subscription> lc)
         {
-            this.listeConversation = lc;
+            this.listeSubscription = lc;
             this.NotifyDataSetChanged();
         }
         /// <summary>
@@ -91,7 +91,7 @@ namespace Bravarel
                 TextView tv = view.FindViewById<TextView>(Resource.Id.codeSubscription);
                 // ToUpper throws on a null code; the empty catch below then hides the error and
                 // returns the reused view unchanged.
-                tv.Text = listeConversation[position].code.ToUpper();
+                tv.Text = listeSubscription[position].code.ToUpper();
 
 
 
@@ -99,7 +99,7 @@ namespace Bravarel
                 layoutScroll = view.FindViewById<LinearLayout>(Resource.Id.subscriptionLayoutCode);
 
                 // display a popup menu on long click
-                Subscription subscription = listeConversation[position];
+                Subscription subscription = listeSubscription[position];
                 layoutScroll.LongClick += (sender, e) => {
                     PopupMenu menu = new PopupMenu(context, (View)sender);
                     if(langue.QuelleLangue() == "_fr")
@@ -132,7 +132,7 @@ namespace Bravarel
 
                                 // The local entry is removed only after the server confirms the
                                 // delete, so a failed call leaves the list unchanged.
-                                listeConversation.Remove(subscription);
+                                listeSubscription.Remove(subscription);
                                 this.NotifyDataSetChanged();
                             }
                         }
@@ -161,9 +161,9 @@ namespace Bravarel
         /// </summary>
         public int addNewSubscriptionIntoList(Subscription s) 
         {
-            this.listeConversation.Add(s);
+            this.listeSubscription.Add(s);
             this.NotifyDataSetChanged();
-            return this.listeConversation.Count;
+            return this.listeSubscription.Count;
         
         
         }

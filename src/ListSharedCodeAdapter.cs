@@ -108,7 +108,7 @@ namespace Bravarel
 				// Removed by reference rather than index, because earlier deletions may have
 				// shifted the positions.
 				listeSharedCode.Remove(sc);
-				int nbUsers =plaqueAdapter.updateNbSharedCodeWhenDeletedOneUser(positionPlaque);
+				plaqueAdapter.updateNbSharedCodeWhenDeletedOneUser(positionPlaque);
 				NotifyDataSetChanged();
 			}
 		}

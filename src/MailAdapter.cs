@@ -25,9 +25,9 @@ namespace Bravarel
         private float scale = Android.App.Application.Context.Resources.DisplayMetrics.Density;
         EventHandler<View.LongClickEventArgs> longClickDiscussion;
 
-        public MailAdapter(Activity activity, List<DiscussionDB> speakers, string suppression, string package)
+        public MailAdapter(Activity activity, List<DiscussionDB> discussions, string suppression, string package)
         {
-            this.listDiscussionDB = speakers;
+            this.listDiscussionDB = discussions;
             this.context = activity;
             this.textsuppression = suppression;
             this.additif = langue.QuelleLangue();
@@ -150,8 +150,8 @@ namespace Bravarel
             plaqueExp = listDiscussionDB[position].Code;
             holder.expediteur.Text = UppercaseFirst(listDiscussionDB[position].PseudoInterlocuteur);
             // lastMsgDate is stored as UTC text in the invariant "dd/MM/yyyy HH:mm:ss" form (the
-            // same form written on line 191); it is parsed exactly here and then shifted to device
-            // local time, so 14:30:00 UTC shows as 15:30 on a UTC+1 device.
+            // form that creationLongClickDisplayToDelete writes); it is parsed exactly here and then
+            // shifted to device local time, so 14:30:00 UTC shows as 15:30 on a UTC+1 device.
             DateTime datetempfinal = DateTime.ParseExact(listDiscussionDB[position].lastMsgDate, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             DateTime.TryParse((Convert.ToDateTime(datetempfinal.ToString())).ToLocalTime().ToString(), out datetempfinal);
 
