@@ -50,9 +50,9 @@ namespace Bravarel
 
                     if (listOfMessagesReceivedAfterThenMailActOn.Count > 0)
                     {
-                        Intent intentBroadcast2 = new Intent("com.example.droid.TEST");
-                        intentBroadcast2.PutExtra("TextingActivity", "TextingActivity");
-                        context.SendBroadcast(intentBroadcast2);
+                        Intent intentBroadcast = new Intent("com.example.droid.TEST");
+                        intentBroadcast.PutExtra("TextingActivity", "TextingActivity");
+                        context.SendBroadcast(intentBroadcast);
                     }
                 }
                 else if (StaticClass.isVisibleT && StaticClass.currentActivity == "BoiteMailActivity")
@@ -111,15 +111,13 @@ namespace Bravarel
             DateTime dateobject = new DateTime(1970, 01, 1);
             DateTime now = DateTime.UtcNow;
             TimeSpan diff = now - dateobject;
-            double ms = diff.TotalMilliseconds;
-            return (long)ms;
+            return (long)diff.TotalMilliseconds;
         }
 
         //check if messages already exists in the stack
-        public Boolean checkIfMessageIsNotAlreadyInList(Message m)
+        public Boolean checkIfMessageIsAlreadyInList(Message m)
         {
-            Boolean reponce = StaticClass.listeMessageNotif.Contains(m);
-            return reponce;
+            return StaticClass.listeMessageNotif.Contains(m);
         }
 
         // Adds the message to the shared list and rebuilds a single notification with id 0. Each
@@ -127,7 +125,7 @@ namespace Bravarel
         public void createNotification(Message m, int requestID, Android.Net.Uri alarmSound, Reglages r, string iduserphone, Context context)
         {
             Log.Info("Bravarel", "On créé une notification " + context);
-            if (!checkIfMessageIsNotAlreadyInList(m))
+            if (!checkIfMessageIsAlreadyInList(m))
             {
                 StaticClass.listeMessageNotif.Add(m);
                 //Build notification
@@ -250,7 +248,6 @@ namespace Bravarel
         private Notification.InboxStyle createMessageListNotification()
         {
             Notification.InboxStyle inboxstyle = new Notification.InboxStyle();
-            String contentNotif;
             foreach (Message m in StaticClass.listeMessageNotif)
             {
                 String code = LocalDatabase.Instance.getCodeUsingItsID(m.IdPlaque);
@@ -269,8 +266,7 @@ namespace Bravarel
                 }
                 else
                 {
-                    contentNotif = m.Pseudo + " " + code.ToUpper() + ":" + m.Contenu;
-                    inboxstyle.AddLine(contentNotif);
+                    inboxstyle.AddLine(m.Pseudo + " " + code.ToUpper() + ":" + m.Contenu);
                 }
 
             }

@@ -65,8 +65,7 @@ namespace Bravarel
         public MessagesDB getLastMessageForDiscussion()
         {
             LocalDatabase db = LocalDatabase.Instance;
-            MessagesDB dernierMessage = db.getLastMessageAddedForDiscussionDB(Pays);
-            return dernierMessage;
+            return db.getLastMessageAddedForDiscussionDB(Pays);
 
         }
 

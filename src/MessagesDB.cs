@@ -86,8 +86,7 @@ namespace Bravarel
         public string GetLastMessageDateForBoiteMail()
         {
             DateTime resultat = GetLastMessageDate();
-            string reponse = resultat.ToString("t");
-            return reponse;
+            return resultat.ToString("t");
         }
 
         /// <summary>

@@ -13,11 +13,11 @@ namespace Bravarel
         /// Builds a plate from message data; the base id and the Azure-related fields keep their
         /// default values.
         /// </summary>
-        public PlaqueWithMsg(String code, String pays, String id, String identifiant, int status, bool msgread) 
+        public PlaqueWithMsg(String code, String pays, String idUtilisateur, String identifiant, int status, bool msgread) 
         {
             this.plaque = code;
             this.pays = pays;
-            this.idUtilisateur = id;
+            this.idUtilisateur = idUtilisateur;
             this.pseudo = identifiant;
             this.status = status;
             this.msgRead = msgread;

@@ -36,9 +36,9 @@ namespace Bravarel
 		public Dictionary<string,Color> dict= new Dictionary<string,Color>();
 		Dictionary<View,EventHandler> clickHandlers = new Dictionary<View,EventHandler>();
 
-		public TextingAdapter (Activity activity,  List<MessagesDB> speakers, TextView tv,string package)
+		public TextingAdapter (Activity activity,  List<MessagesDB> messages, TextView tv,string package)
 		{
-			data = speakers;
+			data = messages;
 			context = activity;
 			PackageName = package;
 			var scale = context.Resources.DisplayMetrics.Density;
@@ -373,8 +373,8 @@ namespace Bravarel
 					ldb.updateMessageByChangingType("44",StaticClass.paysTexting,"4");
 					// The in-memory list is updated to match, so rows rebind as unsubscribed
 					// without a reload.
-					data.FindAll(obj=>obj.type == "4").ForEach(obj=>
-						{obj.type = "44";});
+					data.FindAll(m=>m.type == "4").ForEach(m=>
+						{m.type = "44";});
 					this.NotifyDataSetChanged();
 				}
 			});
@@ -427,9 +427,8 @@ namespace Bravarel
 		{
 			// Next(255) returns 0 to 254, so hues from 255 to 359 degrees never occur. With full
 			// saturation and value 0.5, the result is always a dark, saturated colour.
-			var c = rand.Next(255);
-			var color = Android.Graphics.Color.HSVToColor (new Single[]{c , 1, 0.5f});
-			return color;
+			var hue = rand.Next(255);
+			return Android.Graphics.Color.HSVToColor (new Single[]{hue , 1, 0.5f});
 		}
 	}
 }
