@@ -21,7 +21,7 @@ namespace Bravarel
 
 		private void DisplayModalSuppr(string callType)
 		{
-			DisplayModalCompte("supprCompte", btnDeconnecter, "mdp");
+			DisplayModalCompte("supprCompte", btnSupprCompte, "mdp");
 		}
 
 		/// <summary>

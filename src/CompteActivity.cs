@@ -153,14 +153,10 @@ namespace Bravarel
 			oueplusservice.TheEnd ();
 			StartActivity (typeof(ConnexionActivity));
 			StaticClass.currentActivity = "ConnexionActivity";
-			// This value is cast to Account.AccountParametre. The random number's text is the
-			// value sent for that parameter.
-			int usproperty = 5;
-			Random randomval = new Random ();
-			int random = randomval.Next ();
-			string randomstr = random.ToString ();
+			// The random number's text is sent as the new registration id.
+			string randomstr = new Random ().Next ().ToString ();
 			// This await runs after the screen has already switched. Its result is not used here.
-			await sw.ModifierCompte (ServiceWeb.Utilisateur, (Account.AccountParametre)usproperty, randomstr);
+			await sw.ModifierCompte (ServiceWeb.Utilisateur, Account.AccountParametre.registrationId, randomstr);
 
 		}
 
@@ -255,10 +251,9 @@ namespace Bravarel
 		}
 
 		/// <summary>
-		/// Despite its name, this handler deletes the account after the current password is
-		/// confirmed.
+		/// Deletes the account after the current password is confirmed.
 		/// </summary>
-		async void btnDeconnecter(Object a, EventArgs b)
+		async void btnSupprCompte(Object a, EventArgs b)
 		{
 			bool checkPass;
 

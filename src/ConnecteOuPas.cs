@@ -65,8 +65,7 @@ namespace Bravarel
         private async Task<bool> checkIfMdpHasBeenChanged()
         {
             // The saved credentials no longer matching the account means the password has changed.
-            var isPasswordHasBeenChanged = !await ServiceWeb.CheckAccountCredentials(email, salt, password);
-            return !isPasswordHasBeenChanged;
+            return await ServiceWeb.CheckAccountCredentials(email, salt, password);
         }
 
         /// <summary>
@@ -118,7 +117,7 @@ namespace Bravarel
         /// Deletes the file before writing, so the append-mode writer always starts from an empty
         /// file. The file ends up holding exactly one line.
         /// </summary>
-        public void DataWritting(string oui)
+        public void DataWritting(string id)
         {
             string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             string filename = Path.Combine(path, "connecteOuPas.txt");
@@ -127,14 +126,14 @@ namespace Bravarel
                 File.Delete(filename);
                 using (StreamWriter outputFile = new StreamWriter(filename, true))
                 {
-                    outputFile.WriteLine(oui);
+                    outputFile.WriteLine(id);
                 }
             }
             else
             {
                 using (StreamWriter outputFile = new StreamWriter(filename, true))
                 {
-                    outputFile.WriteLine(oui);
+                    outputFile.WriteLine(id);
                 }
             }
         }
@@ -160,10 +159,7 @@ namespace Bravarel
             }
         }
 
-        /// <summary>
-        /// The parameter is called mail, but what gets written is the password file.
-        /// </summary>
-        public void DataWrittingPass(string mail)
+        public void DataWrittingPass(string pass)
         {
             string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             string filename = Path.Combine(path, "connecteOuPasPass.txt");
@@ -172,22 +168,19 @@ namespace Bravarel
                 File.Delete(filename);
                 using (StreamWriter outputFile = new StreamWriter(filename, true))
                 {
-                    outputFile.WriteLine(mail);
+                    outputFile.WriteLine(pass);
                 }
             }
             else
             {
                 using (StreamWriter outputFile = new StreamWriter(filename, true))
                 {
-                    outputFile.WriteLine(mail);
+                    outputFile.WriteLine(pass);
                 }
             }
         }
 
-        /// <summary>
-        /// The parameter is called mail, but what gets written is the salt file.
-        /// </summary>
-        public void DataWrittingSalt(string mail)
+        public void DataWrittingSalt(string salt)
         {
             string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             string filename = Path.Combine(path, "connecteOuPasSalt.txt");
@@ -196,14 +189,14 @@ namespace Bravarel
                 File.Delete(filename);
                 using (StreamWriter outputFile = new StreamWriter(filename, true))
                 {
-                    outputFile.WriteLine(mail);
+                    outputFile.WriteLine(salt);
                 }
             }
             else
             {
                 using (StreamWriter outputFile = new StreamWriter(filename, true))
                 {
-                    outputFile.WriteLine(mail);
+                    outputFile.WriteLine(salt);
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Bravarel
         List<string> listNotif;
         readonly Activity context;
         TextView textView;
-        CheckBox s1, s2, s3, s4;
+        CheckBox checkAlertes, checkVibrations, checkSons, checkAppercu;
 
         /// <summary>
         /// Reads the saved file into the shared static values, so the boxes show what was saved.
@@ -26,9 +26,9 @@ namespace Bravarel
         /// </summary>
         static Dictionary<string, int> lh;
 
-        public NotificationAdapter(Activity activity, List<string> speakers)
+        public NotificationAdapter(Activity activity, List<string> labels)
         {
-            listNotif = speakers;
+            listNotif = labels;
             context = activity;
         }
 
@@ -74,25 +74,25 @@ namespace Bravarel
             switch (param)
             {
                 case "Alertes":
-                    // s1 to s4 are fields, so only the checkbox from the last row built for each
-                    // setting stays referenced here. Each handler therefore reads the state from
-                    // the box that raised it, and only changes its own setting.
-                    s1 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    // checkAlertes to checkAppercu are fields, so only the checkbox from the last
+                    // row built for each setting stays referenced here. Each handler therefore
+                    // reads the state from the box that raised it, and only changes its own setting.
+                    checkAlertes = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
 
                     // Only the exact strings "true" and "false" set the box. Any other stored
                     // value leaves the box at its layout default.
                     if (reglages.alertes == "true")
                     {
-                        s1.Checked = true;
+                        checkAlertes.Checked = true;
                     }
                     else if (reglages.alertes == "false")
                     {
-                        s1.Checked = false;
+                        checkAlertes.Checked = false;
                     }
 
                     // Checked is set above, before this handler is attached, so loading the row
                     // does not trigger a file write.
-                    s1.CheckedChange += (sender, e) =>
+                    checkAlertes.CheckedChange += (sender, e) =>
                     {
                         if (e.IsChecked)
                         {
@@ -111,17 +111,17 @@ namespace Bravarel
                     break;
 
                 case "Vibrations":
-                    s2 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    checkVibrations = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
                     if (reglages.vibrations == "true")
                     {
-                        s2.Checked = true;
+                        checkVibrations.Checked = true;
                     }
                     else if (reglages.vibrations == "false")
                     {
-                        s2.Checked = false;
+                        checkVibrations.Checked = false;
                     }
 
-                    s2.CheckedChange += (sender, e) =>
+                    checkVibrations.CheckedChange += (sender, e) =>
                     {
                         if (e.IsChecked)
                         {
@@ -136,17 +136,17 @@ namespace Bravarel
                     break;
 
                 case "Sons":
-                    s3 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    checkSons = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
                     if (reglages.Sons == "true")
                     {
-                        s3.Checked = true;
+                        checkSons.Checked = true;
                     }
                     else if (reglages.Sons == "false")
                     {
-                        s3.Checked = false;
+                        checkSons.Checked = false;
                     }
 
-                    s3.CheckedChange += (sender, e) =>
+                    checkSons.CheckedChange += (sender, e) =>
                     {
                         if (e.IsChecked)
                         {
@@ -161,20 +161,20 @@ namespace Bravarel
                     break;
 
                 case "Afficher l'apperçu":
-                    s4 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    checkAppercu = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
                     if (reglages.AfficherAppercu == "true")
                     {
-                        s4.Checked = true;
+                        checkAppercu.Checked = true;
                     }
                     else if (reglages.AfficherAppercu == "false")
                     {
-                        s4.Checked = false;
+                        checkAppercu.Checked = false;
                     }
 
                     // Preview uses Click instead of CheckedChange and flips the stored string
-                    // rather than reading s4.Checked. A value other than "true" or "false" becomes
-                    // "false" on the first click, which can leave it out of step with the box.
-                    s4.Click += (sender, e) =>
+                    // rather than reading checkAppercu.Checked. A value other than "true" or "false"
+                    // becomes "false" on the first click, which can leave it out of step with the box.
+                    checkAppercu.Click += (sender, e) =>
                     {
                         if (reglages.AfficherAppercu == "false")
                         {
@@ -190,18 +190,18 @@ namespace Bravarel
                 // English labels use the same handlers as the French ones, so both languages write
                 // the same keys to the file.
                 case "Alerts":
-                    s1 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    checkAlertes = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
 
                     if (reglages.alertes == "true")
                     {
-                        s1.Checked = true;
+                        checkAlertes.Checked = true;
                     }
                     else if (reglages.alertes == "false")
                     {
-                        s1.Checked = false;
+                        checkAlertes.Checked = false;
                     }
 
-                    s1.CheckedChange += (sender, e) =>
+                    checkAlertes.CheckedChange += (sender, e) =>
                     {
                         if (e.IsChecked)
                         {
@@ -217,17 +217,17 @@ namespace Bravarel
                     break;
 
                 case "Sounds":
-                    s3 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    checkSons = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
                     if (reglages.Sons == "true")
                     {
-                        s3.Checked = true;
+                        checkSons.Checked = true;
                     }
                     else if (reglages.Sons == "false")
                     {
-                        s3.Checked = false;
+                        checkSons.Checked = false;
                     }
 
-                    s3.CheckedChange += (sender, e) =>
+                    checkSons.CheckedChange += (sender, e) =>
                     {
                         if (e.IsChecked)
                         {
@@ -242,17 +242,17 @@ namespace Bravarel
                     break;
 
                 case "Show Preview":
-                    s4 = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
+                    checkAppercu = view.FindViewById<CheckBox>(Resource.Id.chck_reglages);
                     if (reglages.AfficherAppercu == "true")
                     {
-                        s4.Checked = true;
+                        checkAppercu.Checked = true;
                     }
                     else if (reglages.AfficherAppercu == "false")
                     {
-                        s4.Checked = false;
+                        checkAppercu.Checked = false;
                     }
 
-                    s4.Click += (sender, e) =>
+                    checkAppercu.Click += (sender, e) =>
                     {
                         if (reglages.AfficherAppercu == "false")
                         {

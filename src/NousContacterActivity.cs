@@ -63,8 +63,8 @@ namespace Bravarel
             }
             
 
-            // Suffix added to resource names to pick the language. For example, a suffix "En"
-            // looks up "nCEn". If no such resource exists, GetIdentifier returns 0 and GetString
+            // Suffix added to resource names to pick the language. For example, a suffix "_en"
+            // looks up "nC_en". If no such resource exists, GetIdentifier returns 0 and GetString
             // throws.
             additif = langue.QuelleLangue();
           

@@ -90,11 +90,9 @@ namespace Bravarel
 
 			if (bundle != null) 
 			{
-				string isTutorialStr = "";
 				// OnSaveInstanceState stores a boolean under "tutorialon". The adapter receives
 				// its text form, not the bool.
-				isTutorialStr = bundle.GetSerializable("tutorialon").ToString();
-				adaptater.setIsTuorilaOn (isTutorialStr);
+				adaptater.setIsTuorilaOn (bundle.GetSerializable("tutorialon").ToString());
 			}
 
 
@@ -177,9 +175,7 @@ namespace Bravarel
 			base.OnResume ();
 
 			// A foregrounded screen reports "online". OnPause replaces that with a timestamp.
-			ServiceWeb sw;
-			sw = ServiceWeb.Instance;
-			sw.updateLastConnection ("online");
+			ServiceWeb.Instance.updateLastConnection ("online");
 
 		}
 
@@ -187,11 +183,9 @@ namespace Bravarel
 		{
 			base.OnPause ();
 
-			ServiceWeb sw;
-			sw = ServiceWeb.Instance;
 			// The timestamp is UTC with the invariant culture, so it has the form dd/MM/yyyy
 			// HH:mm:ss whatever the device locale.
-			sw.updateLastConnection (DateTime.UtcNow.ToString ("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+			ServiceWeb.Instance.updateLastConnection (DateTime.UtcNow.ToString ("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 
 		}
 
