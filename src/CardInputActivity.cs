@@ -59,11 +59,11 @@ namespace Bravarel
 			tv.Text = this.Resources.GetString(this.Resources.GetIdentifier("infoaboutsecurity" + this.additif, "string", this.PackageName));
 
 			this.linearBtn.Click += delegate {
-				this.np();
+				this.goback();
 			};
 
 			this.backbtn.Click += delegate {
-				this.np();
+				this.goback();
 			};
 
 			this.buttonToken.Click += async delegate
@@ -98,10 +98,10 @@ namespace Bravarel
 					{
 						// Order matters: the token is made first, the payment account is created
 						// from it, then the card is saved with the id that step returned.
-						var userIdStripe = await checkIfUserHasStripeAccount (token.Id);
+						var idcard = await checkIfUserHasStripeAccount (token.Id);
 						// By position, "android" fills the firstname parameter and card.Name fills
 						// lastname.
-						var resultservice = userIdStripe == string.Empty ? string.Empty : await this.SaveTokenIntoDB (token, card.Last4, card.Type.ToString (), userIdStripe, "android", card.Name);
+						var resultservice = idcard == string.Empty ? string.Empty : await this.SaveTokenIntoDB (token, card.Last4, card.Type.ToString (), idcard, "android", card.Name);
 
 						// Any other value, including an empty string, keeps the user on this
 						// screen with the button enabled.
@@ -178,7 +178,7 @@ namespace Bravarel
 		private async Task<string> createAccountUtilisateur(string tokenid)
 		{
 			var client = new HttpClient ();
-			var useridstripe = string.Empty;
+			var idcard = string.Empty;
 
 			var content = new FormUrlEncodedContent (new [] {
 				new KeyValuePair<string, string> ("emailuser", ServiceWeb.Utilisateur.email),
@@ -191,14 +191,13 @@ namespace Bravarel
 			{
 				if (result.IsSuccessStatusCode)
 				{
-					var someobject = JObject.Parse (result.Content.ReadAsStringAsync().Result);
+					var json = JObject.Parse (result.Content.ReadAsStringAsync().Result);
 
-					var userId = someobject["id"].ToString();
+					var userId = json["id"].ToString();
 					// Index 0 is used because this request attaches only the one token, so the new
 					// account has a single source.
-					useridstripe = someobject["sources"] ["data"] [0] ["id"].ToString ();
+					idcard = json["sources"] ["data"] [0] ["id"].ToString ();
 
-					JToken carname = someobject ["sources"]["data"][0];
 					if (userId != null) 
 					{
 						var service = ServiceWeb.Instance;
@@ -209,13 +208,13 @@ namespace Bravarel
 
 						if (resultservice == "OK") 
 						{
-							return useridstripe;
+							return idcard;
 						}
 						utilisateur.idstripe = string.Empty;
 					}
 
 				}
-			} else { var temp = await result.Content.ReadAsStringAsync (); return useridstripe; }
+			} else { await result.Content.ReadAsStringAsync (); return idcard; }
 			return string.Empty;
 
 
@@ -228,16 +227,14 @@ namespace Bravarel
 		{
 			var service = ServiceWeb.Instance;
 
-			var resultservice = await service.ServiceInsertCard (ServiceWeb.Utilisateur.id, token.Id, ServiceWeb.Utilisateur.email, last4, type, idcard, firstname, lastname);
-
-			return resultservice;
+			return await service.ServiceInsertCard (ServiceWeb.Utilisateur.id, token.Id, ServiceWeb.Utilisateur.email, last4, type, idcard, firstname, lastname);
 		}
 
 		/// <summary>
 		/// Both the back button and the button layout use this, so each acts like the system Back
 		/// key.
 		/// </summary>
-		void np ()
+		void goback ()
 		{
 			this.OnBackPressed ();
 		}

@@ -68,8 +68,7 @@ namespace Bravarel
 
 		private async void updateIdstripe()
 		{
-			var MbbServiceClient = ServiceWeb.Instance;
-			ServiceWeb.Utilisateur.idstripe = await MbbServiceClient.GetIdStripeAccountDriver(ServiceWeb.Utilisateur.id);
+			ServiceWeb.Utilisateur.idstripe = await ServiceWeb.Instance.GetIdStripeAccountDriver(ServiceWeb.Utilisateur.id);
 		}
 
 		private void createButtonToAddNewCard()

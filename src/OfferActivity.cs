@@ -72,9 +72,7 @@ namespace Bravarel
 
         async private Task<List<Offres>> getOfferAdded()
         {
-            ServiceWeb service = ServiceWeb.Instance;
-            List<Offres> listOffres = await ServiceWeb.GetOffres(StaticClass.langueTel);
-            return listOffres;
+            return await ServiceWeb.GetOffres(StaticClass.langueTel);
         }
 
         private void createButtonToAddNewCard()

@@ -61,10 +61,10 @@ namespace Bravarel
             RelativeLayout layoutScroll;
             Dictionary<View, int> positions = new Dictionary<View, int>();
             readonly Activity context;
-            public OffreAdapter(Activity activity, List<Offres> lo)
+            public OffreAdapter(Activity activity, List<Offres> listoffres)
             {
                 context = activity;
-                listOffres = lo;
+                listOffres = listoffres;
             }
 
             public override long GetItemId(int position)
@@ -100,18 +100,18 @@ namespace Bravarel
                 }
                 layoutScroll = view.FindViewById<RelativeLayout>(Resource.Id.layoutmodif);
 
-                TextView textHeurePush = view.FindViewById<TextView>(Resource.Id.titleoffre);
-                textHeurePush.Text = listOffres[position].title;
+                TextView titleTextView = view.FindViewById<TextView>(Resource.Id.titleoffre);
+                titleTextView.Text = listOffres[position].title;
 
-                TextView textDatePush = view.FindViewById<TextView>(Resource.Id.priceoffre);
+                TextView priceTextView = view.FindViewById<TextView>(Resource.Id.priceoffre);
                 // The price is shown exactly as the server sent it, followed by a euro sign, for
                 // example "9.99" becomes "9.99€".
-                textDatePush.Text = listOffres[position].price + "€";
+                priceTextView.Text = listOffres[position].price + "€";
 
-                TextView textDescriptionPush = view.FindViewById<TextView>(Resource.Id.codeamount);
+                TextView codeAmountTextView = view.FindViewById<TextView>(Resource.Id.codeamount);
                 // The label is set again with the count on every bind, so a recycled view shows
                 // only the count of the offer it now holds.
-                textDescriptionPush.Text = "Codes : " + listOffres[position].nbcode;
+                codeAmountTextView.Text = "Codes : " + listOffres[position].nbcode;
 
                 TextView Price = view.FindViewById<TextView>(Resource.Id.priceservice);
                 Price.Text = listOffres[position].prestation;

@@ -101,9 +101,7 @@ namespace Bravarel
 
         private async Task<List<TokenDB>> getDebitCardsAdded()
         {
-            var MbbServiceClient = ServiceWeb.Instance;
-            List<TokenDB> listofCards = await MbbServiceClient.GetCards();
-            return listofCards;
+            return await ServiceWeb.Instance.GetCards();
         }
 
         private void createButtonToAddNewCard()

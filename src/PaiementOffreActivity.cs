@@ -112,8 +112,8 @@ namespace Bravarel
 
             CheckAddNewCard.Click += PaiementOffreActivity_Click;
 
-            List<TokenDB> count = await getDebitCardsAdded();
-            if (count.Count > 0)
+            List<TokenDB> listTokens = await getDebitCardsAdded();
+            if (listTokens.Count > 0)
             {
                 ExplanationListeCarte.Visibility = ViewStates.Invisible;
             }
@@ -242,9 +242,7 @@ namespace Bravarel
          
         private async Task<List<Offres>> getOfferAdded()
         {
-            ServiceWeb webService = ServiceWeb.Instance;
-            List<Offres> listosoffres = await ServiceWeb.GetOffres(StaticClass.langueTel);
-            return listosoffres;
+            return await ServiceWeb.GetOffres(StaticClass.langueTel);
         }
 
         private void createButtonToAddNewCard()

@@ -142,7 +142,6 @@ namespace Bravarel
             bool result = await deleteCardFromStripeAccount(tokenToDelete.idcard);
             if(result)
             {
-                ServiceWeb service = ServiceWeb.Instance;
                 // The local row is removed whatever this reply says.
                 string answerFromServer = await ServiceWeb.CleanTokenDB(tokenToDelete.id);
                 listtokenDB.Remove(tokenToDelete);
