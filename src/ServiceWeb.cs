@@ -556,16 +556,6 @@ namespace Bravarel
         }
 
         /// <summary>
-        /// Eight random letters and digits.
-        /// </summary>
-        public string CreateRandomPassWord(string email)
-        {
-            const string chars = "abcdefghijkmnopqrstuvwxyzABCDEFGHJKLMNPQRSTUVWXYZ23456789";
-            System.Random random = new System.Random();
-            return new string(Enumerable.Range(0, 8).Select(i => chars[random.Next(chars.Length)]).ToArray());
-        }
-
-        /// <summary>
         /// Stores the status the backend gave for a code on every local discussion of that code.
         /// </summary>
         public void updateNewStatusForThisDiscussion(string status, string idcodeazure)
